@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SwitchActiveRoom : MonoBehaviour {
+
+    public NGUIRoom room;
+
+    void OnClick()
+    {
+        MenuRoomBrowser.GetInstance().SetActiveRoom(room);
+    }
+}
