@@ -125,7 +125,7 @@ public class BoudinLabel : MonoBehaviour
         MarchageManager.Instance.ActiveSelectionMode();
 
         // display label edition frame
-        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), MarchageGUI.LabelActionEnum.BOUDIN);
+        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), (int)MarchageGUI.LabelActionEnum.BOUDIN);
 
         MarchageGUI.Instance.OnLabelValidation += LabelValidation;
         MarchageGUI.Instance.OnLabelCancel += LabelCancel;

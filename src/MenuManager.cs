@@ -196,6 +196,7 @@ public class MenuManager : MonoBehaviour
 	void OnMenuActive()
 	{
 		showingMenu = false;
+		actualMenu.SendMessage( "WhenMenuShown", SendMessageOptions.DontRequireReceiver );
 	}
 
 	/// <summary>

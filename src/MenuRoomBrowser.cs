@@ -331,5 +331,8 @@ public class MenuRoomBrowser : MonoBehaviour
     void OnPurchaseFail(object _param)
     {
         DeactivateBuyEvents();
+
+        SimplePopup.GetInstance().HidePopup();
+        ValidationPopup.GetInstance().ShowPopup("Can't buy the map. \n\n Error : " + _param, null);
     }
 }

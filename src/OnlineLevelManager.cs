@@ -398,6 +398,7 @@ public class OnlineLevelManager : MonoBehaviour
 
     public void RestoreTransactions(object _param)
     {
+        Data.RestoreTransactions();
     }
 
     void StartMap(string _name)

@@ -313,12 +313,13 @@ public class PhotonGUI : MonoBehaviour
     {
         refreshingList = true;
         Hashtable filters = new Hashtable();
-        filters[PhotonManager.Filters.Open] = !privateRoom;
-        filters[PhotonManager.Filters.Name] = nameFilter;
-        filters[PhotonManager.Filters.Full] = filterFull;
-        filters[PhotonManager.Filters.MaxPlayers] = filterPlayers;
-        filters[PhotonManager.Filters.Visible] = filterVisible;
-        filters[PhotonManager.Filters.Map] = mapFilter;
+        filters[PhotonManager.Filters.Open.ToString()] = !privateRoom;
+        filters[PhotonManager.Filters.Name.ToString()] = nameFilter;
+        filters[PhotonManager.Filters.Full.ToString()] = filterFull;
+        filters[PhotonManager.Filters.MaxPlayers.ToString()] = filterPlayers;
+        filters[PhotonManager.Filters.Visible.ToString()] = filterVisible;
+        filters[PhotonManager.Filters.Map.ToString()] = mapFilter;
+        photonManager.GetFilteredRoomList(filters);
     }
 
     void KickPlayers(PhotonPlayer player)

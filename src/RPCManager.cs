@@ -12,6 +12,10 @@ public class RPCManager : MonoBehaviour {
 	[RPC]
 	public void GenerateBotOnDemand(Vector3 _pos, Quaternion _rotation, NavMeshAgent_Player.Posture _posture)
 	{
+		Tactic_Player tacticPlayer = MarchageManager.Instance.GetTacticPlayer();
+		int number = tacticPlayer.GetUnusedTeamNumberInTeam(Bot.Team.Blue);
+		if(PhotonNetwork.isMasterClient && number != -1)
+			tacticPlayer.GenerateBot(_pos, _rotation, Bot.Team.Blue, number).SetPosture(_posture);
 	}
 	
 	/// <summary>

@@ -24,7 +24,7 @@ public class ValidationPopup : PopupBase
 	}
 	#endregion singleton
 	
-	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _parameter)
+	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _parameter = null)
 	{
 		YesCallback = _yesCallback;
 		this.parameter = _parameter;

@@ -27,7 +27,7 @@ public class YesNoPopup : PopupBase
 	}
 	#endregion singleton
 	
-	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _yesParameter)
+	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _yesParameter = null)
 	{
 		YesCallback = _yesCallback;
 		yesParameter = _yesParameter;
@@ -35,7 +35,7 @@ public class YesNoPopup : PopupBase
 		ShowPopup(_message);
 	}
 	
-	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _yesParameter, ReponseDelegate _noCallback, object _noParameter)
+	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _yesParameter, ReponseDelegate _noCallback, object _noParameter = null)
 	{
 		NoCallback = _noCallback;
 		noParameter = _noParameter;

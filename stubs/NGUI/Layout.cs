@@ -1,0 +1,92 @@
+// Stand-in for NGUI (UIGrid, UIDraggablePanel, UIScrollBar, UIFollowTarget, UICamera, UITextList): layout, scrolling, following and lists, as plain positions and values.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool repositionNow;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	// Lays the active children out in child order, in lines of maxPerLine (0: one line).
+	public void Reposition()
+	{
+		int i = 0;
+		foreach (Transform t in transform)
+		{
+			if (!t.gameObject.activeSelf) continue;
+			int a = maxPerLine > 0 ? i % maxPerLine : i, b = maxPerLine > 0 ? i / maxPerLine : 0;
+			if (arrangement == Arrangement.Vertical) { int c = a; a = b; b = c; }
+			t.localPosition = new Vector3(a * cellWidth, -b * cellHeight, t.localPosition.z);
+			i++;
+		}
+	}
+}
+
+public class UIScrollBar : MonoBehaviour
+{
+	[SerializeField] float mValue;
+
+	public float scrollValue
+	{
+		get { return mValue; }
+		set { mValue = Mathf.Clamp01(value); }
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+	public UIScrollBar horizontalScrollBar;
+}
+
+public class UIFollowTarget : MonoBehaviour
+{
+	public Transform target;
+	public Camera gameCamera;
+	// The camera that shows this object; null: the object is put at the target's screen position in pixels.
+	public Camera uiCamera;
+
+	void Update()
+	{
+		if (target == null || gameCamera == null) return;
+		Vector3 s = gameCamera.WorldToScreenPoint(target.position);
+		if (uiCamera != null) s = uiCamera.ScreenToWorldPoint(new Vector3(s.x, s.y, uiCamera.orthographic ? 0f : uiCamera.nearClipPlane));
+		transform.position = new Vector3(s.x, s.y, 0f);
+	}
+}
+
+public class UICamera : MonoBehaviour
+{
+	// Layers whose widgets take clicks and touches.
+	public LayerMask eventReceiverMask = -1;
+}
+
+public class UITextList : MonoBehaviour
+{
+	public UILabel textLabel;
+	public int maxEntries = 50;
+	public List<string> lines = new List<string>();
+
+	// Keeps the last maxEntries lines, shown on textLabel one per line.
+	public void Add(string text)
+	{
+		lines.Add(text);
+		if (maxEntries > 0 && lines.Count > maxEntries) lines.RemoveRange(0, lines.Count - maxEntries);
+		if (textLabel != null) textLabel.text = string.Join("\n", lines);
+	}
+}
