@@ -785,6 +785,13 @@ public class MarchageGUI : MonoBehaviour {
         Invoke("ReinitButtons", 1f);
     }
 
+    // The joystick's touch zone comes from the screen's size (Joystick.Awake): size it again.
+    void ReinitButtons()
+    {
+        foreach (Joystick joystick in FindObjectsOfType(typeof(Joystick)))
+            joystick.SendMessage("Awake");
+    }
+
     //ShowSightView
     public void ShowHideSightView()
     {

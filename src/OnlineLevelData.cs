@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One map of the online map list, as GameData reads it.
 /// </summary>

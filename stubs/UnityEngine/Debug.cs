@@ -11,6 +11,11 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+		// Without the reflection frames of the engine's own calls.
+		public static void LogException(Exception exception)
+		{
+			string[] lines = exception.ToString().Split('\n');
+			Console.WriteLine("Exception: " + string.Join("\n", Array.FindAll(lines, l => !l.Contains("System.Reflection.") && !l.Contains("InvokeStub_"))));
+		}
 	}
 }

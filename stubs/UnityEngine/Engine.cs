@@ -67,7 +67,7 @@ namespace UnityEngine
 					{
 						c.started = true;
 						IEnumerator r = Call(c, "Start") as IEnumerator;
-						if (r != null) ((MonoBehaviour)c).StartCoroutine(r);
+						if (r != null && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine(r);
 					}
 				Phase("Update");
 				UpdateComponents();
@@ -158,6 +158,9 @@ namespace UnityEngine
 				return;
 			}
 			co.done = true;
+			// A coroutine waiting for this one goes on in the same frame.
+			foreach (Coroutine w in coroutines.ToArray())
+				if (w.wait == co && !w.done && !w.owner.destroyed && w.owner.gameObject.activeInHierarchy) Step(w);
 		}
 
 		static void RunDestroys()
@@ -193,6 +196,9 @@ namespace UnityEngine
 				foreach (GameObject go in roots.ToArray())
 					if (!go.destroyed) Activate(go);
 		}
+
+		// The scene's root objects, in order (a copy).
+		public static List<GameObject> Roots() { return new List<GameObject>(roots); }
 
 		// A GameObject by path from the roots, inactive ones too; "Name#2" is the second of that name.
 		public static GameObject Find(string path)
@@ -371,13 +377,14 @@ namespace UnityEngine
 				object arg = parse != null ? parse(pt) : value;
 				try
 				{
-					if (arg == null) arg = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-					else if (!pt.IsInstanceOfType(arg) && arg is IConvertible && (pt.IsPrimitive || pt.IsEnum))
+					if (arg == null && pt.IsValueType)
+						throw new FormatException("Calling function " + method + " with no parameters but the function requires 1.");
+					if (arg != null && !pt.IsInstanceOfType(arg) && arg is IConvertible && (pt.IsPrimitive || pt.IsEnum))
 						arg = pt.IsEnum ? Enum.ToObject(pt, arg) : Convert.ChangeType(arg, pt, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
 				{
-					Debug.LogError("Failed to call " + m.Name + " of " + c.GetType().Name + " with " + value + ": " + e.Message);
+					Debug.LogError("Failed to call function " + method + " of class " + c.GetType().Name + ". " + e.Message);
 					continue;
 				}
 				Invoke(m, c, new[] { arg });

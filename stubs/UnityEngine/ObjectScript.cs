@@ -28,7 +28,8 @@ namespace UnityEngine
 		{
 			string[] lines = File.ReadAllLines(file);
 			GameObject go = null;
-			Engine.BeginBuild();
+			// Not Begin/EndBuild: a template wakes nothing, and a load from an Awake must not wake the rest early.
+			Engine.building++;
 			try
 			{
 				for (int i = 0; i < lines.Length; i++)
@@ -41,7 +42,7 @@ namespace UnityEngine
 					Engine.roots.Remove(go);
 				}
 			}
-			finally { Engine.EndBuild(); }
+			finally { Engine.building--; }
 			return go;
 		}
 
@@ -283,17 +284,10 @@ namespace UnityEngine
 			return found;
 		}
 
-		// The game's assembly may not be loaded yet when the host reads its first scene.
+		// The game's assembly (Unity's name for it) may not be loaded yet when the host reads its first scene.
 		static void LoadReferenced()
 		{
-			var seen = new HashSet<string>();
-			var todo = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
-			while (todo.Count > 0)
-				foreach (AssemblyName n in todo.Dequeue().GetReferencedAssemblies())
-				{
-					if (!seen.Add(n.FullName) || n.Name.StartsWith("System") || n.Name.StartsWith("Microsoft")) continue;
-					try { todo.Enqueue(Assembly.Load(n)); } catch (Exception) { }
-				}
+			try { Assembly.Load("Assembly-CSharp"); } catch (Exception) { }
 		}
 	}
 }
