@@ -60,6 +60,8 @@ public static class Host
 			file = Path.Combine(ScenesPath, "Field.scene");
 		}
 		ObjectScript.RunFile(file, null);
+		// A map started directly has no room: it runs offline.
+		if (name == startScene && file.EndsWith("Field.scene")) ObjectScript.Run("set MarchageInit MarchageInit.offline true", null);
 		return true;
 	}
 

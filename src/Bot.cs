@@ -36,8 +36,8 @@ public class Bot : DropElement
         teamNumber = _teamNumber;
         SetTeam((Team)_team);
 
-        MarchageManager.Instance.GetTacticPlayer().BotAdded(this);
         OnDelete += MarchageManager.Instance.GetTacticPlayer().BotDeleted;
+        MarchageManager.Instance.GetTacticPlayer().BotAdded(this);
     }
 
     public Team GetTeam()

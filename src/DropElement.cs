@@ -70,8 +70,8 @@ public class DropElement : MonoBehaviour
     [RPC]
     private void Init()
     {
-        MarchageManager.Instance.GetTacticPlayer().LabelAdded(this);
         OnDelete += MarchageManager.Instance.GetTacticPlayer().LabelDeleted;
+        MarchageManager.Instance.GetTacticPlayer().LabelAdded(this);
     }
 
     public void StartTacticMode()

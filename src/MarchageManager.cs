@@ -332,7 +332,8 @@ public class MarchageManager : MonoBehaviour
 
     public void Quit()
     {
-        PhotonNetwork.LeaveRoom();
+        if (PhotonNetwork.room != null)
+            PhotonNetwork.LeaveRoom();
         Loader.GetInstance().LoadMap("_MainMenu");
     }
 }

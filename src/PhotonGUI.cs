@@ -363,7 +363,8 @@ public class PhotonGUI : MonoBehaviour
 
     void WhenRoomIsJoined()
     {
-        SceneLoader.LoadMap(photonManager.GetCurrentRoom().customProperties[PhotonManager.Filters.Map.ToString()].ToString());
+        // The room's map is known from the list, downloaded, then loaded (WhenXMLLoaded, WhenMapDownloaded).
+        Data.LoadXML();
     }
 
     void WhenXMLLoaded()
