@@ -94,6 +94,9 @@ public class BoudinLabel : MonoBehaviour
 
     private void OnDestroy()
     {
+        // The tag's panel lives under HUDRoot, not under the label: it goes with it.
+        Destroy(UIFollow.gameObject);
+
         if (OnDelete != null)
             OnDelete(this);
     }

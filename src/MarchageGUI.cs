@@ -421,6 +421,8 @@ public class MarchageGUI : MonoBehaviour {
         // countdown starts at 4 so the first tick, 0.1 s later, shows 3; ticks then show 2, 1,
         // "GO!" (unlocking movement at 0) and at -1 hide the label and cancel every pending Invoke
         // on this component.
+        // A linked master starts it twice (as master and as linked player): one countdown runs.
+        CancelInvoke("UpdateCountdown");
         InvokeRepeating("UpdateCountdown", 0.1f, 1f);
     }
 

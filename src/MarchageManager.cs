@@ -334,6 +334,8 @@ public class MarchageManager : MonoBehaviour
     {
         if (PhotonNetwork.room != null)
             PhotonNetwork.LeaveRoom();
+        // A field started offline must not leave the menu offline: it would list no room.
+        PhotonNetwork.offlineMode = false;
         Loader.GetInstance().LoadMap("_MainMenu");
     }
 }

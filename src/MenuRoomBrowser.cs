@@ -255,7 +255,8 @@ public class MenuRoomBrowser : MonoBehaviour
         }
         else
         {
-            InputPopup.GetInstance().SetMessage("[FF0000]Wrong password![-]");
+            // Yes has already hidden the popup: show it again with the reason.
+            InputPopup.GetInstance().ShowPopup("[FF0000]Wrong password![-]", WhenPasswordEntered);
         }
     }
 

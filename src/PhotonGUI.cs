@@ -53,6 +53,8 @@ public class PhotonGUI : MonoBehaviour
         screenSize = new Vector2(Screen.width, Screen.height);
 
         SetPlayerName(playerName);
+        // Back from a room, the lobby was joined before this screen was made.
+        if (photonManager.CheckIfInLobby()) WhenLobbyIsJoined();
 
         DontDestroyOnLoad(transform.parent);
     }
@@ -342,6 +344,8 @@ public class PhotonGUI : MonoBehaviour
             SimplePopup.GetInstance().HidePopup();
             PhotonNetwork.LeaveRoom();
             SceneLoader.LoadMap("_MultiplayerMenu");
+            // The lobby scene brings its own lobby: this kept one goes.
+            Destroy(transform.parent.gameObject);
             CancelInvoke();
         }
     }

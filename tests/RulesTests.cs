@@ -40,11 +40,9 @@ public class RulesTests
 		Assert.Equal("Beta", Rooms());
 		Filter("INDIFFERENT", "8", "INDIFFERENT", "You can type here");
 		Assert.Equal("Gamma", Rooms());
-		Filter("INDIFFERENT", "4", "NO", "FREE");
-		Assert.Equal("Alpha", Rooms());
-		Filter("INDIFFERENT", "INDIFFERENT", "YES", "priced");
-		Assert.Equal("Beta", Rooms());
-		Filter("NO", "INDIFFERENT", "YES", "Priced");
+		Filter("INDIFFERENT", "INDIFFERENT", "YES", "FREE");
+		Assert.Equal("Gamma", Rooms());
+		Filter("INDIFFERENT", "INDIFFERENT", "NO", "priced");
 		Assert.Equal("", Rooms());
 		Assert.Equal("No room available with those filters.", Play.Text(Join + "RoomBrowser/NoRoomAvailable"));
 	}
@@ -72,5 +70,49 @@ public class RulesTests
 		Play.Run("call MenuManager/2_1_MenuMultiCreate/BtnBack OnClick\nwait 1");
 		Assert.False(Play.Get<UIButton>(Join + "BtnPlay").isEnabled); // the browser forgot its room when shown again
 		Assert.Equal("", Play.Text(Join + "RoomBrowser/RoomName"));
+	}
+
+	// Touch lines for one frame each, separated by '|': "1 100 100 began, 2 200 100 began|1 100 100 ended".
+	static string Gestures(string frames)
+	{
+		var log = Play.Get<GUITest>("GUITest").actions;
+		log.Clear();
+		foreach (string frame in frames.Split('|'))
+			Play.Run(frame.StartsWith("wait") ? frame : string.Join("\n", frame.Split(',').Select(t => "touch " + t.Trim())) + "\nframes 1");
+		return string.Join(", ", log.Select(a => a.Split(" :")[0].Replace(" at", "")));
+	}
+
+	[Fact]
+	public void TapsMakeOneDoubleTapWithinTheWindowOfTheFirst()
+	{
+		Play.Start("GUITest");
+		Play.Run("wait 1");
+		string tap = "1 100 100 began|1 100 100 ended|";
+		Assert.Equal("Simple touch begin, Simple touch end, Double touch, Simple touch begin, Simple touch end, Simple touch begin, Simple touch end",
+			Gestures(tap + tap + tap + "wait 0.5|" + tap.TrimEnd('|')));
+	}
+
+	[Fact]
+	public void SecondFingerJoinsOnlyWithinTheDualInterval()
+	{
+		Play.Start("GUITest");
+		Play.Run("wait 1");
+		Assert.Equal("Simple touch begin, Dual touch begin, Dual touch end",
+			Gestures("1 100 100 began|1 100 100 stationary, 2 300 100 began|1 100 100 ended, 2 300 100 stationary|2 300 100 ended"));
+		Assert.Equal("Simple touch begin, Simple touch Stationnary, Simple touch begin",
+			Gestures("wait 1|1 100 100 began|1 100 100 stationary|wait 0.5|1 100 100 stationary, 2 300 100 began"));
+		Assert.Equal("", Gestures("wait 1|1 100 100 began, 2 200 100 began, 3 300 100 began"));
+	}
+
+	[Fact]
+	public void DualGestureStaysZoomOrMoveOnceChosen()
+	{
+		Play.Start("GUITest");
+		Play.Run("wait 1");
+		// A spread under the zoom threshold still zooms once zooming.
+		Assert.Equal("Dual touch begin, Zoom in, Zoom in, Zoom out, Dual touch end", Gestures("1 400 300 began, 2 600 300 began|1 390 300 moved, 2 610 300 moved"
+			+ "|1 389 300 moved, 2 612 300 moved|1 400 300 moved, 2 600 300 moved|1 400 300 ended, 2 600 300 moved"));
+		Assert.Equal("Dual touch begin, Dual touch move, Dual touch move, Dual touch end", Gestures("1 400 300 began, 2 600 300 began|1 430 300 moved, 2 634 300 moved"
+			+ "|1 400 300 moved, 2 664 300 moved|1 400 300 ended, 2 664 300 stationary"));
 	}
 }

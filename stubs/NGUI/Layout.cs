@@ -63,8 +63,10 @@ public class UIFollowTarget : MonoBehaviour
 
 	void Update()
 	{
-		if (target == null || gameCamera == null) return;
-		Vector3 s = gameCamera.WorldToScreenPoint(target.position);
+		// With no camera given (ChatParticipant gives none), the main camera sees the target.
+		Camera cam = gameCamera != null ? gameCamera : Camera.main;
+		if (target == null || cam == null) return;
+		Vector3 s = cam.WorldToScreenPoint(target.position);
 		if (uiCamera != null) s = uiCamera.ScreenToWorldPoint(new Vector3(s.x, s.y, uiCamera.orthographic ? 0f : uiCamera.nearClipPlane));
 		transform.position = new Vector3(s.x, s.y, 0f);
 	}

@@ -201,9 +201,10 @@ namespace UnityEngine
 		public static List<GameObject> Roots() { return new List<GameObject>(roots); }
 
 		// A GameObject by path from the roots, inactive ones too; "Name#2" is the second of that name.
-		public static GameObject Find(string path)
+		public static GameObject Find(string path) { return Find(roots.ConvertAll(g => g.transform), path); }
+
+		internal static GameObject Find(List<Transform> level, string path)
 		{
-			List<Transform> level = roots.ConvertAll(g => g.transform);
 			Transform t = null;
 			foreach (string part in path.Split('/'))
 			{

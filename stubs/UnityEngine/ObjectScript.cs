@@ -18,10 +18,15 @@ namespace UnityEngine
 		public static void RunFile(string path, Transform root)
 		{
 			string[] lines = File.ReadAllLines(path);
+			List<Transform> outer = built;
+			built = new List<Transform>();
 			Engine.BeginBuild();
 			try { for (int i = 0; i < lines.Length; i++) Run(lines[i], root, path, i + 1); }
-			finally { Engine.EndBuild(); }
+			finally { built = outer; Engine.EndBuild(); }
 		}
+
+		// The roots a file has made: its paths name them before a kept object of the same name (DontDestroyOnLoad).
+		static List<Transform> built;
 
 		// A prefab: its first command is "new NAME", the root; then paths are relative to it (the root is ".").
 		internal static GameObject LoadPrefab(string file)
@@ -65,6 +70,7 @@ namespace UnityEngine
 					Transform parent = s < 0 ? root : Resolve(path.Substring(0, s), root).transform;
 					var go = new GameObject(path.Substring(s + 1));
 					if (parent != null) go.transform.SetParentRaw(parent);
+					else if (built != null) built.Add(go.transform);
 					break;
 				case "add":
 					Resolve(path, root).AddComponent(FindType(Word(ref rest)));
@@ -100,7 +106,7 @@ namespace UnityEngine
 		static GameObject Resolve(string path, Transform root)
 		{
 			GameObject go = null;
-			if (root == null) go = Engine.Find(path);
+			if (root == null) go = (built != null ? Engine.Find(built, path) : null) ?? Engine.Find(path);
 			else
 			{
 				Transform t = root;
@@ -192,6 +198,19 @@ namespace UnityEngine
 				return l;
 			}
 			if (type.IsValueType) return Numbers(text, type);
+			// A [Serializable] object: field=value pairs joined by ',' (one word, so a list can hold several).
+			if ((type.Attributes & TypeAttributes.Serializable) != 0)
+			{
+				object o = Activator.CreateInstance(type);
+				foreach (string w in text.Split(','))
+				{
+					int e = w.IndexOf('=');
+					FieldInfo f = e < 0 ? null : type.GetField(w.Substring(0, e));
+					if (f == null) throw new FormatException("field=value expected for a " + type.Name + ": " + w);
+					f.SetValue(o, Parse(w.Substring(e + 1), f.FieldType, root));
+				}
+				return o;
+			}
 			throw new FormatException("cannot read a " + type.Name + " from: " + text);
 		}
 

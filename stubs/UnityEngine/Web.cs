@@ -95,21 +95,25 @@ namespace UnityEngine
 		public Ping(string address)
 		{
 			ip = address;
-			Task.Run(() =>
+			IPAddress a;
+			bool local = IPAddress.TryParse(address, out a) && IsLocal(a);
+			// Loopback answers within a millisecond: pinged at once, so frames of game time find it done.
+			if (local && IPAddress.IsLoopback(a)) Send(a);
+			else Task.Run(() => { if (local) Send(a); done = true; });
+		}
+
+		void Send(IPAddress a)
+		{
+			try
 			{
-				try
+				using (System.Net.NetworkInformation.Ping p = new System.Net.NetworkInformation.Ping())
 				{
-					IPAddress a;
-					if (IPAddress.TryParse(address, out a) && IsLocal(a))
-						using (System.Net.NetworkInformation.Ping p = new System.Net.NetworkInformation.Ping())
-						{
-							PingReply r = p.Send(a, 1000);
-							if (r.Status == IPStatus.Success) result = (int)r.RoundtripTime;
-						}
+					PingReply r = p.Send(a, 1000);
+					if (r.Status == IPStatus.Success) result = (int)r.RoundtripTime;
 				}
-				catch (Exception) { }
-				done = true;
-			});
+			}
+			catch (Exception) { }
+			done = true;
 		}
 
 		static bool IsLocal(IPAddress a)
