@@ -71,6 +71,12 @@ public static class Host
 		line = line.Trim();
 		if (line.Length == 0 || line.StartsWith("#")) return true;
 		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		try { return Command(line, w); }
+		catch (Exception e) { Out.WriteLine("error: " + (e.InnerException ?? e).Message); return true; }
+	}
+
+	static bool Command(string line, string[] w)
+	{
 		string rest(int i) => string.Join(" ", w.Skip(i));
 		switch (w[0])
 		{
