@@ -153,7 +153,7 @@ namespace UnityEngine
 			return l;
 		}
 
-		// A value of the member's type read from the text (see the contract for the forms).
+		// A value of the member's type read from the text (the forms are listed in README.md).
 		internal static object Parse(string text, Type type, Transform root)
 		{
 			if (type == typeof(string)) return text == "\"\"" ? "" : text;
