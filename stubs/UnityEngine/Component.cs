@@ -54,7 +54,6 @@ namespace UnityEngine
 				if (gameObject != null) Engine.EnabledChanged(this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return enabledField && gameObject.activeInHierarchy; } }
 		internal override bool isOn { get { return enabledField; } }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		Vector3 target;
 
 		public Vector3 destination { get { return hasDestination ? target : transform.position; } set { SetDestination(value); } }
-		public float remainingDistance { get { return hasDestination ? Vector3.Distance(transform.position, target) : 0; } }
 
 		public bool SetDestination(Vector3 point)
 		{
@@ -72,7 +71,6 @@ namespace UnityEngine
 		Vector3[] positions = new Vector3[2];
 
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 

@@ -43,7 +43,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; private set; }
 
 		// A key or button pressed for a frame is down in that frame and up in the next one.
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !keysBefore.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && keysBefore.Contains(key); }
 		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }

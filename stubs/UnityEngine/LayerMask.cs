@@ -18,6 +18,5 @@ namespace UnityEngine
 
 		// -1 for an unknown name.
 		public static int NameToLayer(string layerName) { return layerName == null ? -1 : System.Array.IndexOf(names, layerName); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
 	}
 }

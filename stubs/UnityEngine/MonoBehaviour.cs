@@ -22,7 +22,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
 
 		// Runs to the first yield now; the rest in later frames while the object stays active.
 		public Coroutine StartCoroutine(IEnumerator routine)

@@ -14,7 +14,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return mName; } set { mName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		// A destroyed object reads as null, as in Unity.
@@ -42,7 +41,6 @@ namespace UnityEngine
 			if (!IsNull(obj)) Engine.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -8,7 +8,6 @@ namespace UnityEngine
 		static readonly Stopwatch clock = Stopwatch.StartNew();
 
 		public static float deltaTime { get { return Engine.DeltaTime; } }
-		public static float fixedDeltaTime { get { return Engine.DeltaTime; } }
 		// Counted from the frame number, so steps add up exactly.
 		public static float time { get { return (float)(Engine.frameCount * (double)Engine.DeltaTime); } }
 		public static float fixedTime { get { return time; } }

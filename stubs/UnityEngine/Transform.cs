@@ -54,7 +54,6 @@ namespace UnityEngine
 			return new Vector3(p.x / ls.x, p.y / ls.y, p.z / ls.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		// Keeps the world position, rotation and (roughly) scale.
 		public Transform parent
@@ -85,8 +84,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return mParent == null ? this : mParent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p)
 		{

@@ -11,12 +11,11 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	// file:// is read at once; http:// is fetched in the background and polled through isDone.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
 		public readonly string url;
 		Task<byte[]> task;
-		CancellationTokenSource cancel;
 		byte[] data;
 		string err;
 		AssetBundle bundle;
@@ -28,8 +27,7 @@ namespace UnityEngine
 			{
 				if (url.StartsWith("http://") || url.StartsWith("https://"))
 				{
-					cancel = new CancellationTokenSource();
-					task = client.GetByteArrayAsync(url, cancel.Token);
+					task = client.GetByteArrayAsync(url);
 				}
 				else if (url.StartsWith("file://"))
 					data = File.ReadAllBytes(new Uri(url).LocalPath);
@@ -72,11 +70,6 @@ namespace UnityEngine
 			if (task.IsCompletedSuccessfully) data = task.Result;
 			else err = task.IsCanceled ? "Aborted" : task.Exception.GetBaseException().Message;
 			task = null;
-		}
-
-		public void Dispose()
-		{
-			if (cancel != null && task != null && !task.IsCompleted) cancel.Cancel();
 		}
 	}
 
