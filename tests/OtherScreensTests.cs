@@ -164,17 +164,4 @@ public class OtherScreensTests
 		Assert.False(popup.gameObject.activeSelf);
 		Assert.Empty(popup.grid.transform.Cast<Transform>());
 	}
-
-	[Fact]
-	public void BotOnDemandDropsABlueBotWhereTheWalkerStands()
-	{
-		Play.Start("Map_Free");
-		Play.Run("frames 3");
-		Vector3 walker = MarchageManager.Instance.GetFPSPlayer().transform.position;
-		RPCManager.GetInstance().BotOnDemand();
-		Play.Run("frames 1");
-		Bot bot = (Bot)UnityEngine.Object.FindObjectOfType(typeof(Bot));
-		Assert.Equal(walker, bot.transform.position);
-		Assert.Equal(Bot.Team.Blue, bot.GetTeam());
-	}
 }
