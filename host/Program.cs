@@ -51,17 +51,17 @@ public static class Host
 	/// <summary>A scene file by name; a map of the list, or the scene the host started on, is a placeholder field.</summary>
 	static bool BuildScene(string name)
 	{
-		string file = Path.Combine(ScenesPath, name + ".scene");
+		string file = Path.Combine(ScenesPath, name + ".scene"), field = Path.Combine(ScenesPath, "Field.scene");
 		if (!File.Exists(file))
 		{
 			GameData data = GameData.GetInstance();
 			bool isMap = name == startScene || (data.IsXMLLoaded() && data.GetLevelDataBySceneName(name) != null);
 			if (!isMap) return false;
-			file = Path.Combine(ScenesPath, "Field.scene");
+			file = field;
 		}
 		ObjectScript.RunFile(file, null);
 		// A map started directly has no room: it runs offline.
-		if (name == startScene && file.EndsWith("Field.scene")) ObjectScript.Run("set MarchageInit MarchageInit.offline true", null);
+		if (file == field && name == startScene) ObjectScript.Run("set MarchageInit MarchageInit.offline true", null);
 		return true;
 	}
 
@@ -83,7 +83,7 @@ public static class Host
 			case "quit": return false;
 			case "load": Application.LoadLevel(w[1]); Engine.Frame(); break;
 			case "frames": Engine.Frames(int.Parse(w[1])); break;
-			case "wait": Engine.Wait(float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture)); break;
+			case "wait": Engine.Wait(F(w[1])); break;
 			case "new": case "add": case "set": case "call": ObjectScript.Run(line, null); break;
 			case "touch":
 				Engine.AddTouch(int.Parse(w[1]), F(w[2]), F(w[3]), (TouchPhase)Enum.Parse(typeof(TouchPhase), w[4], true)); break;
@@ -125,8 +125,9 @@ public static class Host
 	static void Print(GameObject go, string indent, StringBuilder sb)
 	{
 		if (!go.activeSelf) return;
-		sb.Append(indent).Append(go.name).Append(" (").Append(go.transform.position.x.ToString("0.##")).Append(',')
-			.Append(go.transform.position.y.ToString("0.##")).Append(',').Append(go.transform.position.z.ToString("0.##")).Append(')');
+		Vector3 p = go.transform.position;
+		sb.Append(indent).Append(go.name).Append(" (").Append(p.x.ToString("0.##")).Append(',')
+			.Append(p.y.ToString("0.##")).Append(',').Append(p.z.ToString("0.##")).Append(')');
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is Transform) continue;

@@ -116,8 +116,7 @@ public class Bot : DropElement
             angle = -angleInclinaison;
 
         body.localScale = new Vector3(1, hauteur / NavMeshAgent_Player.hauteurDebout, 1);
-        body.localRotation = Quaternion.identity;
-        body.Rotate(new Vector3(0, 0, angle));
+        body.localRotation = Quaternion.Euler(0, 0, angle);
     }
 
     public bool IsSightActive()

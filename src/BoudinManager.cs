@@ -7,8 +7,6 @@ using System.Collections.Generic;
 /// </summary>
 public class BoudinManager
 {
-    public const string boudinLabelPrefab = "Prefabs/Marchage/Elements/BoudinLabel";
-
     private List<BoudinLabel> boudinLabels = new List<BoudinLabel>();
 
     public void BoudinAdded(BoudinLabel _boudin)
@@ -44,7 +42,7 @@ public class BoudinManager
 
     public BoudinLabel GenererBoudinLabel(Vector3 _position, Quaternion _rotation)
     {
-        GameObject go = PhotonNetwork.Instantiate(boudinLabelPrefab, _position, _rotation, 0);
+        GameObject go = PhotonNetwork.Instantiate("Prefabs/Marchage/Elements/BoudinLabel", _position, _rotation, 0);
         return go.GetComponent<BoudinLabel>();
     }
 

@@ -24,7 +24,6 @@ public class DropElement : MonoBehaviour
     private GameObject labelPanel;
     private UIFollowTarget UIFollow;
     private GameObject menu;
-    private bool menuOpen = false;
 
     private TapDelegate OnTap;
     private bool tapStarted;
@@ -74,12 +73,12 @@ public class DropElement : MonoBehaviour
         MarchageManager.Instance.GetTacticPlayer().LabelAdded(this);
     }
 
-    public void StartTacticMode()
+    private void StartTacticMode()
     {
         UIFollow.gameCamera = MarchageManager.Instance.GetTacticPlayer().GetTacticCamera();
     }
 
-    public void LeaveTacticMode()
+    private void LeaveTacticMode()
     {
         UIFollow.gameCamera = MarchageManager.Instance.GetFPSPlayer().GetFPSCamera();
         CloseMenu();
@@ -172,16 +171,14 @@ public class DropElement : MonoBehaviour
         }
 
         menu.SetActive(true);
-        menuOpen = true;
         MarchageManager.Instance.SetBotMenuOpen(true);
     }
 
     private void CloseMenu()
     {
-        if (menuOpen)
+        if (menu != null && menu.activeSelf)
         {
             menu.SetActive(false);
-            menuOpen = false;
             MarchageManager.Instance.SetBotMenuOpen(false);
         }
     }
@@ -300,13 +297,14 @@ public class DropElement : MonoBehaviour
     {
         EndTapMode();
 
-        if (menuOpen)
-            MarchageManager.Instance.SetBotMenuOpen(false);
-
         if (labelPanel != null)
             Destroy(labelPanel);
         if (menu != null)
+        {
+            if (menu.activeSelf)
+                MarchageManager.Instance.SetBotMenuOpen(false);
             Destroy(menu);
+        }
 
         if (OnDelete != null)
             OnDelete(this);

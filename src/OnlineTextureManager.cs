@@ -45,9 +45,6 @@ public class OnlineTextureManager : MonoBehaviour
 	{
 		WWW www = new WWW(_url);
 		yield return www;
-		// Cleared or registered again meanwhile.
-		if (!textures.ContainsKey(_name) || textures[_name] != null)
-			yield break;
 
 		if (string.IsNullOrEmpty(www.error))
 		{

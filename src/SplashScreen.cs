@@ -8,8 +8,8 @@ public class SplashScreen : MonoBehaviour
 {
 	public delegate void SplashDelegate();
 
-	public float duration = 2f;
-	public string text = "Loading...";
+	private const float duration = 2f;
+	private const string text = "Loading...";
 
 	private static SplashScreen Instance;
 

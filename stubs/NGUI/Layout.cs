@@ -7,7 +7,6 @@ public class UIGrid : MonoBehaviour
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool repositionNow;
@@ -23,16 +22,16 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	// Lays the active children out in child order, in lines of maxPerLine (0: one line).
+	// Lays the active children out in child order, in one row (Horizontal) or one column (Vertical).
 	public void Reposition()
 	{
 		int i = 0;
 		foreach (Transform t in transform)
 		{
 			if (!t.gameObject.activeSelf) continue;
-			int a = maxPerLine > 0 ? i % maxPerLine : i, b = maxPerLine > 0 ? i / maxPerLine : 0;
-			if (arrangement == Arrangement.Vertical) { int c = a; a = b; b = c; }
-			t.localPosition = new Vector3(a * cellWidth, -b * cellHeight, t.localPosition.z);
+			t.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(i * cellWidth, 0f, t.localPosition.z)
+				: new Vector3(0f, -i * cellHeight, t.localPosition.z);
 			i++;
 		}
 	}
@@ -58,16 +57,14 @@ public class UIFollowTarget : MonoBehaviour
 {
 	public Transform target;
 	public Camera gameCamera;
-	// The camera that shows this object; null: the object is put at the target's screen position in pixels.
-	public Camera uiCamera;
 
+	// Puts this object at the target's screen position, in pixels.
 	void Update()
 	{
 		// With no camera given (ChatParticipant gives none), the main camera sees the target.
 		Camera cam = gameCamera != null ? gameCamera : Camera.main;
 		if (target == null || cam == null) return;
 		Vector3 s = cam.WorldToScreenPoint(target.position);
-		if (uiCamera != null) s = uiCamera.ScreenToWorldPoint(new Vector3(s.x, s.y, uiCamera.orthographic ? 0f : uiCamera.nearClipPlane));
 		transform.position = new Vector3(s.x, s.y, 0f);
 	}
 }

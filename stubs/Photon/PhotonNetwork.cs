@@ -84,7 +84,7 @@ public static class PhotonNetwork
 	}
 
 	public static string playerName { get { return player.name; } set { player.name = value; } }
-	public static bool isMasterClient { get { return offline || (room != null && room.master == player); } }
+	public static bool isMasterClient { get { return player.isMasterClient; } }
 	public static PhotonPlayer[] playerList { get { return room != null ? room.players.ToArray() : new[] { player }; } }
 	public static int GetPing() { return connectionState == ConnectionState.Connected ? 0 : -1; }
 
@@ -122,9 +122,12 @@ public static class PhotonNetwork
 		Engine.Broadcast("OnReceivedRoomListUpdate");
 	}
 
+	// Connected and in no room; checked again when the answer comes, as the state may have changed meanwhile.
+	static bool ReadyToJoin { get { return connectionState == ConnectionState.Connected && room == null; } }
+
 	static bool CanJoin()
 	{
-		if (connectionState == ConnectionState.Connected && room == null) return true;
+		if (ReadyToJoin) return true;
 		Debug.LogError("Can't create or join a room: not connected, or already in a room.");
 		return false;
 	}
@@ -134,7 +137,7 @@ public static class PhotonNetwork
 		if (!CanJoin()) return;
 		Later(delegate
 		{
-			if (room != null || connectionState != ConnectionState.Connected) return;
+			if (!ReadyToJoin) return;
 			if (roomName == null) roomName = Guid.NewGuid().ToString();
 			if (!offline && PhotonServer.Find(roomName) != null)
 			{
@@ -154,7 +157,7 @@ public static class PhotonNetwork
 		if (!CanJoin()) return;
 		Later(delegate
 		{
-			if (room != null || connectionState != ConnectionState.Connected) return;
+			if (!ReadyToJoin) return;
 			Room r = offline ? new Room(roomName, true, true, 0, null, null) : PhotonServer.Find(roomName);
 			if (r == null || !r.open || (r.maxPlayers > 0 && r.playerCount >= r.maxPlayers))
 			{

@@ -18,7 +18,7 @@ public static class PhotonServer
 	}
 
 	// A visible, open room made by another player, who is its master, with players-1 more players.
-	public static Room AddRoom(string name, string map, int players, int max, string password)
+	public static void AddRoom(string name, string map, int players, int max, string password)
 	{
 		if (Find(name) != null) throw new ArgumentException("Room " + name + " exists.");
 		Hashtable props = new Hashtable();
@@ -30,7 +30,6 @@ public static class PhotonServer
 		r.master = r.players.Count > 0 ? r.players[0] : null;
 		if (r.master != null) rooms.Add(r);
 		ListChanged();
-		return r;
 	}
 
 	// Another player leaves the room: its master if that is not this client, else the last other one.

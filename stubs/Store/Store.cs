@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public static class Store
 {
 	private static bool connected = false;
+	private const string NotConnected = "Not connected to the store.";
 	private static readonly HashSet<string> bought = new HashSet<string>();
 
 	/// <summary>Null once connected, else the reason.</summary>
@@ -17,7 +18,7 @@ public static class Store
 	public static string GetInventory(List<string> _productIds, List<string> _bought)
 	{
 		if (!connected)
-			return "Not connected to the store.";
+			return NotConnected;
 		foreach (string id in _productIds)
 			if (bought.Contains(id))
 				_bought.Add(id);
@@ -28,7 +29,7 @@ public static class Store
 	public static string Purchase(string _productId)
 	{
 		if (!connected)
-			return "Not connected to the store.";
+			return NotConnected;
 		return "Payment not received for " + _productId + ": the purchase is cancelled.";
 	}
 
@@ -36,7 +37,7 @@ public static class Store
 	public static string Restore(List<string> _restored)
 	{
 		if (!connected)
-			return "Not connected to the store.";
+			return NotConnected;
 		_restored.AddRange(bought);
 		return null;
 	}

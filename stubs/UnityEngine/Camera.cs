@@ -9,7 +9,7 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public int cullingMask = -1;
 
-		// The first enabled camera tagged MainCamera.
+		// The first enabled camera tagged MainCamera (FindObjectsOfType gives active ones only).
 		public static Camera main
 		{
 			get
@@ -17,7 +17,7 @@ namespace UnityEngine
 				foreach (Object o in FindObjectsOfType(typeof(Camera)))
 				{
 					Camera c = (Camera)o;
-					if (c.enabled && c.gameObject.activeInHierarchy && c.tag == "MainCamera") return c;
+					if (c.enabled && c.tag == "MainCamera") return c;
 				}
 				return null;
 			}
@@ -51,14 +51,6 @@ namespace UnityEngine
 			Vector2 e = HalfExtent();
 			float k = orthographic ? 1 : (Mathf.Abs(p.z) < 1e-6f ? 1e-6f : p.z);
 			return new Vector3((p.x / (k * e.x) + 1) / 2 * Screen.width, (p.y / (k * e.y) + 1) / 2 * Screen.height, p.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			Vector2 e = HalfExtent();
-			float k = orthographic ? 1 : position.z;
-			Vector3 p = new Vector3((position.x / Screen.width * 2 - 1) * e.x * k, (position.y / Screen.height * 2 - 1) * e.y * k, position.z);
-			return transform.position + transform.rotation * p;
 		}
 	}
 }

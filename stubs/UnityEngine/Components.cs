@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static partial class Engine
 	{
-		// Called by the frame loop once a frame, after the scripts' Update.
+		// Called by the frame loop once a frame, after the scripts' Update: the active agents walk.
 		internal static void UpdateComponents()
 		{
 			foreach (Object o in Object.FindObjectsOfType(typeof(NavMeshAgent)))
@@ -36,7 +36,7 @@ namespace UnityEngine
 		// One frame of walking on a straight line, facing the way it goes.
 		internal void Walk()
 		{
-			if (!enabled || !gameObject.activeInHierarchy || !hasDestination || stopped) return;
+			if (!enabled || !hasDestination || stopped) return;
 			Vector3 pos = transform.position, to = target - pos;
 			to.y = 0;
 			if (to.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(to);

@@ -126,9 +126,12 @@ namespace UnityEngine
 			coroutines.RemoveAll(co => co.done);
 		}
 
+		// A coroutine runs while its owner lives on an active object.
+		static bool Running(Coroutine co) { return !co.owner.destroyed && co.owner.gameObject.activeInHierarchy; }
+
 		static bool Ready(Coroutine co, bool endOfFrame)
 		{
-			if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; return false; }
+			if (!Running(co)) { co.done = true; return false; }
 			object w = co.wait;
 			if (w is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
@@ -160,16 +163,18 @@ namespace UnityEngine
 			co.done = true;
 			// A coroutine waiting for this one goes on in the same frame.
 			foreach (Coroutine w in coroutines.ToArray())
-				if (w.wait == co && !w.done && !w.owner.destroyed && w.owner.gameObject.activeInHierarchy) Step(w);
+				if (w.wait == co && !w.done && Running(w)) Step(w);
 		}
 
 		static void RunDestroys()
 		{
 			float now = Time.time + Eps;
-			while (destroyQueue.Exists(d => d.Value <= now))
+			Predicate<KeyValuePair<Object, float>> isDue = d => d.Value <= now;
+			List<KeyValuePair<Object, float>> due;
+			// An OnDestroy may queue more for now.
+			while ((due = destroyQueue.FindAll(isDue)).Count > 0)
 			{
-				var due = destroyQueue.FindAll(d => d.Value <= now);
-				destroyQueue.RemoveAll(d => d.Value <= now);
+				destroyQueue.RemoveAll(isDue);
 				foreach (var d in due) DestroyNow(d.Key);
 			}
 		}
@@ -263,19 +268,18 @@ namespace UnityEngine
 			l.Add(t.gameObject);
 			foreach (Transform c in t.children) AddTree(c, l);
 		}
-		static List<Component> Live()
+		static List<Component> Live() { return ActiveComponents(SceneObjects()); }
+		static List<Component> ActiveComponents(List<GameObject> objects)
 		{
 			var l = new List<Component>();
-			foreach (GameObject go in SceneObjects())
+			foreach (GameObject go in objects)
 				if (go.activeInHierarchy) l.AddRange(go.components);
 			return l;
 		}
 
 		internal static void Activate(GameObject root)
 		{
-			var list = new List<Component>();
-			foreach (GameObject go in Tree(root))
-				if (go.activeInHierarchy) list.AddRange(go.components);
+			List<Component> list = ActiveComponents(Tree(root));
 			foreach (Component c in list)
 				if (!c.awoken && !c.destroyed && c.gameObject.activeInHierarchy) { c.awoken = true; Call(c, "Awake"); }
 			foreach (Component c in list)
@@ -287,7 +291,7 @@ namespace UnityEngine
 			bool now = go.activeInHierarchy;
 			if (was == now) return;
 			if (now) { if (building == 0) Activate(go); }
-			else foreach (GameObject g in Tree(go)) foreach (Component c in g.components.ToArray()) Disable(c);
+			else DisableAll(Tree(go));
 		}
 
 		internal static void EnabledChanged(Behaviour b)
@@ -300,8 +304,12 @@ namespace UnityEngine
 		// OnDisable, and the object's coroutines stop.
 		static void Disable(Component c)
 		{
-			foreach (Coroutine co in coroutines) if (co.owner == (object)c) co.done = true;
+			if (c is MonoBehaviour) ((MonoBehaviour)c).StopAllCoroutines();
 			if (c.enableCalled) { c.enableCalled = false; Call(c, "OnDisable"); }
+		}
+		static void DisableAll(List<GameObject> tree)
+		{
+			foreach (GameObject g in tree) foreach (Component c in g.components.ToArray()) Disable(c);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -322,7 +330,7 @@ namespace UnityEngine
 			if (go.dying) return;
 			List<GameObject> tree = Tree(go);
 			foreach (GameObject g in tree) g.dying = true;
-			foreach (GameObject g in tree) foreach (Component c in g.components.ToArray()) Disable(c);
+			DisableAll(tree);
 			foreach (GameObject g in tree) foreach (Component c in g.components.ToArray()) if (c.awoken) Call(c, "OnDestroy");
 			Transform p = go.transform.parent;
 			if (p != null) p.children.Remove(go.transform);

@@ -31,15 +31,20 @@ namespace UnityEngine
 			GUI.color = Color.white;
 		}
 
-		internal static void GuiDraw(string text, GUIStyle style)
+		// Records the text, or the picture's name where there is none; returns what it recorded.
+		internal static string GuiDraw(string text, GUIStyle style)
 		{
-			if (!string.IsNullOrEmpty(text)) GuiDrawn.Add(text);
-			else if (style != null && style.normal.background != null) GuiDrawn.Add(style.normal.background.name);
+			string drawn;
+			if (!string.IsNullOrEmpty(text)) drawn = text;
+			else if (style != null && style.normal.background != null) drawn = style.normal.background.name;
+			else return null;
+			GuiDrawn.Add(drawn);
+			return drawn;
 		}
+		// A button is clicked by what it shows.
 		internal static bool GuiClicked(string text, GUIStyle style)
 		{
-			GuiDraw(text, style);
-			string key = !string.IsNullOrEmpty(text) ? text : style != null && style.normal.background != null ? style.normal.background.name : null;
+			string key = GuiDraw(text, style);
 			return key != null && clicks.Remove(key);
 		}
 		internal static string GuiTextField(string text)

@@ -133,10 +133,8 @@ namespace UnityEngine
 		// Engine types keep all their fields; script types their public and [SerializeField] ones.
 		internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
 		{
-			Behaviour b = src as Behaviour;
-			if (b != null) ((Behaviour)dst).enabledField = b.enabledField;
 			for (Type t = src.GetType(); t != null && t != typeof(object) && t != typeof(Object) && t != typeof(Component)
-				&& t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
+				&& t != typeof(MonoBehaviour); t = t.BaseType)
 			{
 				bool engine = t.Namespace == "UnityEngine";
 				foreach (FieldInfo f in t.GetFields(All))

@@ -156,7 +156,7 @@ namespace UnityEngine
 		// A value of the member's type read from the text (the forms are listed in README.md).
 		internal static object Parse(string text, Type type, Transform root)
 		{
-			if (type == typeof(string)) return text == "\"\"" ? "" : text;
+			if (type == typeof(string)) return Text(text);
 			if (text == "null" && !type.IsValueType) return null;
 			if (type == typeof(object)) return Auto(text, root);
 			if (type == typeof(bool)) return bool.Parse(text);
@@ -199,7 +199,7 @@ namespace UnityEngine
 			}
 			if (type.IsValueType) return Numbers(text, type);
 			// A [Serializable] object: field=value pairs joined by ',' (one word, so a list can hold several).
-			if ((type.Attributes & TypeAttributes.Serializable) != 0)
+			if (type.IsDefined(typeof(SerializableAttribute), false))
 			{
 				object o = Activator.CreateInstance(type);
 				foreach (string w in text.Split(','))
@@ -222,8 +222,11 @@ namespace UnityEngine
 			if (text.StartsWith("@") || text.StartsWith("$")) return Ref(text, typeof(Object), root);
 			if (float.TryParse(text, NumberStyles.Float, Inv, out f)) return f;
 			if (bool.TryParse(text, out b)) return b;
-			return text == "\"\"" ? "" : text;
+			return Text(text);
 		}
+
+		// "" stands for the empty text.
+		static string Text(string text) { return text == "\"\"" ? "" : text; }
 
 		// @PATH, @PATH:TYPE or $RESOURCE
 		static Object Ref(string text, Type type, Transform root)

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): colliders are boxes, casts are plain geometry, no physics engine.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -17,14 +15,9 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		static readonly HashSet<int> ignored = new HashSet<int>();
 
-		// Recorded only: nothing here collides.
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			int key = System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2);
-			if (ignore) ignored.Add(key); else ignored.Remove(key);
-		}
+		// Nothing here collides.
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -47,7 +40,7 @@ namespace UnityEngine
 			foreach (Object o in Object.FindObjectsOfType(typeof(BoxCollider)))
 			{
 				BoxCollider box = (BoxCollider)o;
-				if (!box.enabled || !box.gameObject.activeInHierarchy || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+				if (!box.enabled || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
 				Vector3 o2 = ray.origin, d2 = ray.direction, scale = Vector3.one;
 				ToLocal(box.transform, ref o2, ref d2, ref scale);
 				Vector3 half = Vector3.Scale(box.size, new Vector3(0.5f, 0.5f, 0.5f));
@@ -70,7 +63,7 @@ namespace UnityEngine
 				if (miss || tIn < 0 || tIn > distance || tIn >= hit.distance) continue;
 				Vector3 n = Vector3.zero;
 				n[axis] = side;
-				n = WorldRotation(box.transform) * n;
+				n = box.transform.rotation * n;
 				hit.distance = tIn;
 				hit.normal = n;
 				hit.point = ray.GetPoint(tIn) - n * radius;
@@ -91,6 +84,5 @@ namespace UnityEngine
 			scale = Vector3.Scale(scale, s);
 		}
 		static float NonZero(float f) { return Mathf.Abs(f) < 1e-9f ? 1e-9f : f; }
-		static Quaternion WorldRotation(Transform t) { return t.parent == null ? t.localRotation : WorldRotation(t.parent) * t.localRotation; }
 	}
 }

@@ -22,8 +22,9 @@ namespace UnityEngine
 			{
 				if (values != null) return values;
 				values = new Dictionary<string, object>();
-				if (File.Exists(FilePath))
-					foreach (string line in File.ReadAllLines(FilePath, Encoding.UTF8))
+				string file = FilePath;
+				if (File.Exists(file))
+					foreach (string line in File.ReadAllLines(file, Encoding.UTF8))
 					{
 						string[] p = line.Split('\t');
 						if (p.Length != 3) continue;
