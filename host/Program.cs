@@ -91,7 +91,10 @@ public static class Host
 			case "button": Engine.PressButton(w[1]); break;
 			case "mouse": Engine.SetMouse(F(w[1]), F(w[2])); break;
 			case "axis": Engine.SetAxis(w[1], F(w[2])); break;
-			case "print": Out.Write(Print(w.Length > 1 ? Engine.Find(w[1]) : null)); return !Engine.QuitRequested;
+			case "print":
+				GameObject root = w.Length > 1 ? Engine.Find(w[1]) : null;
+				if (w.Length > 1 && root == null) throw new ArgumentException("no object at " + w[1]);
+				Out.Write(Print(root)); return !Engine.QuitRequested;
 			case "gui": Out.WriteLine(string.Join(" | ", Engine.GuiDrawn)); return true;
 			case "guiclick": Engine.GuiClick(rest(1)); break;
 			case "guitype": Engine.GuiType(int.Parse(w[1]), rest(2)); break;

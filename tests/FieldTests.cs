@@ -191,18 +191,18 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void ShootingLinesAreDrawnTenAtMostAndTheLastDeleted()
+	public void ShootingLinesAreDrawnAndTheLastDeleted()
 	{
 		Field();
-		for (int i = 0; i < 11; i++) Play.Run("call " + M + "DrawLine\nframes 1");
+		for (int i = 0; i < 2; i++) Play.Run("call " + M + "DrawLine\nframes 1");
 		LineDrawer drawer = LineDrawer.GetInstance();
-		Assert.Equal(10, drawer.lines.Count);
+		Assert.Equal(2, drawer.lines.Count);
 		// From the walker's eyes to the wall ahead.
 		Assert.Equal(new Vector3(0, 1.6f, -20), drawer.lines[0].Start);
 		Assert.Equal(-10.5f, drawer.lines[0].End.z, 2);
-		ShootLine last = drawer.lines[9];
+		ShootLine last = drawer.lines[1];
 		Play.Run("call " + M + "DeleteLine\nframes 1");
-		Assert.Equal(9, drawer.lines.Count);
+		Assert.Equal(1, drawer.lines.Count);
 		Assert.DoesNotContain(last, drawer.lines);
 	}
 

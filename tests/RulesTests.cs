@@ -212,6 +212,7 @@ public class RulesTests
 	{
 		Field(false);
 		for (int i = 0; i < 11; i++) Play.Run("call " + Gui + "DrawLine\nframes 1");
+		// Ten at most: the eleventh takes the place of the oldest (the first red).
 		Assert.Equal("Blue Green Yellow Red Blue Green Yellow Red Blue Green", Materials());
 		Play.Run("call " + Gui + "Reset\ncall " + G + "Popups/YesNoPopup(Clone)/BtnYes OnClick\nframes 2\ncall " + Gui + "DrawLine\nframes 1");
 		Assert.Equal("Red", Materials()); // a reset field starts the turn again
