@@ -14,16 +14,17 @@ public static class Host
 
 	public static int Main(string[] args)
 	{
-		string scene = "_MainMenu", data = null;
+		string scene = null, data = null;
 		var files = new System.Collections.Generic.List<string>();
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--maps") GameData.mapListURL = args[++i];
 			else if (args[i] == "--data") data = args[++i];
-			else if (i == 0 && !File.Exists(args[i])) scene = args[i];
-			else files.Add(args[i]);
+			else if (scene == null && !File.Exists(args[i])) scene = args[i];
+			else if (File.Exists(args[i])) files.Add(args[i]);
+			else { Console.Error.WriteLine("no such file: " + args[i]); return 1; }
 		}
-		Start(scene, data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".planner"));
+		Start(scene ?? "_MainMenu", data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".planner"));
 		var lines = files.Count > 0 ? files.SelectMany(File.ReadLines) : ReadStdin();
 		foreach (string line in lines)
 			if (!Run(line)) break;
@@ -44,18 +45,24 @@ public static class Host
 		Engine.PersistentDataPath = dataPath;
 		Engine.SceneBuilder = BuildScene;
 		startScene = scene;
+		// A map started directly is known from the list: read it first.
+		if (!File.Exists(Path.Combine(ScenesPath, scene + ".scene")))
+		{
+			GameData.GetInstance().LoadXML();
+			for (int i = 0; i < 300 && !GameData.GetInstance().IsXMLLoaded(); i++) Engine.Frame();
+		}
 		Application.LoadLevel(scene);
 		Engine.Frame();
 	}
 
-	/// <summary>A scene file by name; a map of the list, or the scene the host started on, is a placeholder field.</summary>
+	/// <summary>A scene file by name; a map of the list is a placeholder field.</summary>
 	static bool BuildScene(string name)
 	{
 		string file = Path.Combine(ScenesPath, name + ".scene"), field = Path.Combine(ScenesPath, "Field.scene");
 		if (!File.Exists(file))
 		{
 			GameData data = GameData.GetInstance();
-			bool isMap = name == startScene || (data.IsXMLLoaded() && data.GetLevelDataBySceneName(name) != null);
+			bool isMap = data.IsXMLLoaded() && data.GetLevelDataBySceneName(name) != null;
 			if (!isMap) return false;
 			file = field;
 		}
