@@ -24,7 +24,8 @@ public static class Host
 			else if (File.Exists(args[i])) files.Add(args[i]);
 			else { Console.Error.WriteLine("no such file: " + args[i]); return 1; }
 		}
-		Start(scene ?? "_MainMenu", data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".planner"));
+		string refused = Start(scene ?? "_MainMenu", data ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".planner"));
+		if (refused != null) { Console.Error.WriteLine(refused); return 1; }
 		var lines = files.Count > 0 ? files.SelectMany(File.ReadLines) : ReadStdin();
 		foreach (string line in lines)
 			if (!Run(line)) break;
@@ -37,39 +38,65 @@ public static class Host
 		while ((line = Console.ReadLine()) != null) yield return line;
 	}
 
-	/// <summary>Starts the engine on a scene, with the data folder (persistentDataPath).</summary>
-	public static void Start(string scene, string dataPath)
+	/// <summary>Starts the engine on a scene, with the data folder (persistentDataPath); why it can't, or null.</summary>
+	public static string Start(string scene, string dataPath)
 	{
 		Engine.Reset();
 		Directory.CreateDirectory(dataPath);
 		Engine.PersistentDataPath = dataPath;
 		Engine.SceneBuilder = BuildScene;
 		startScene = scene;
-		// A map started directly is known from the list: read it first.
+		// The Photon listener keeps itself across loads: made once a run, as a scene loaded once would hold it.
+		ObjectScript.Run("new PhotonEventListener", null);
+		ObjectScript.Run("add PhotonEventListener PhotonEventListener", null);
 		if (!File.Exists(Path.Combine(ScenesPath, scene + ".scene")))
 		{
-			GameData.GetInstance().LoadXML();
-			for (int i = 0; i < 300 && !GameData.GetInstance().IsXMLLoaded(); i++) Engine.Frame();
+			string refused = DownloadMap(scene);
+			if (refused != null) return refused;
 		}
 		Application.LoadLevel(scene);
 		Engine.Frame();
+		return null;
 	}
 
-	/// <summary>A scene file by name; a map of the list is a placeholder field.</summary>
-	static bool BuildScene(string name)
+	/// <summary>A map started directly: known from the list, free, and its bundle downloaded as the menus do.</summary>
+	static string DownloadMap(string scene)
+	{
+		GameData data = GameData.GetInstance();
+		data.LoadXML();
+		for (int i = 0; i < 300 && !data.IsXMLLoaded(); i++) Engine.Frame();
+		OnlineLevelData map = data.GetLevelDataBySceneName(scene);
+		if (map == null) return null;
+		if (map.State != OnlineLevelData.LevelDataState.Free) return scene + " is not a free map: it opens from the menus once it may be played.";
+		AssetBundleDownloader downloader = AssetBundleDownloader.GetInstance();
+		string error = null;
+		bool done = false;
+		AssetBundleDownloader.SuccessDelegate success = () => done = true;
+		AssetBundleDownloader.FailDelegate fail = e => error = "Can't download the map " + scene + ": " + e;
+		downloader.successEvent += success;
+		downloader.failEvent += fail;
+		downloader.LoadMap(map.URLMap, map.Version);
+		for (int i = 0; i < 300 && !done && error == null; i++) Engine.Frame();
+		downloader.successEvent -= success;
+		downloader.failEvent -= fail;
+		return error;
+	}
+
+	/// <summary>A scene file by name; a map of a loaded bundle is a placeholder field.</summary>
+	static Action BuildScene(string name)
 	{
 		string file = Path.Combine(ScenesPath, name + ".scene"), field = Path.Combine(ScenesPath, "Field.scene");
 		if (!File.Exists(file))
 		{
-			GameData data = GameData.GetInstance();
-			bool isMap = data.IsXMLLoaded() && data.GetLevelDataBySceneName(name) != null;
-			if (!isMap) return false;
+			if (!Engine.BundleScenes.Contains(name)) return null;
 			file = field;
 		}
-		ObjectScript.RunFile(file, null);
-		// A map started directly has no room: it runs offline.
-		if (file == field && name == startScene) ObjectScript.Run("set MarchageInit MarchageInit.offline true", null);
-		return true;
+		return () =>
+		{
+			ObjectScript.RunFile(file, null);
+			// A map started directly has no room: it runs offline.
+			if (file == field && name == startScene) ObjectScript.Run("set MarchageInit MarchageInit.offline true", null);
+		};
 	}
 
 	/// <summary>Runs one typed command; false once the run should end.</summary>
@@ -121,12 +148,18 @@ public static class Host
 		return !Engine.QuitRequested;
 	}
 
+	static string V(Vector3 p) { return "(" + p.x.ToString("0.##") + "," + p.y.ToString("0.##") + "," + p.z.ToString("0.##") + ")"; }
+
 	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
-	/// <summary>The active objects below root (all roots without it): components, texts, states, positions.</summary>
+	/// <summary>The active objects below root (all roots without it, after the screen mode and the cursor):
+	/// components, texts, states, positions.</summary>
 	public static string Print(GameObject root)
 	{
 		var sb = new StringBuilder();
+		if (root == null)
+			sb.Append("screen ").Append(Screen.fullScreen ? "fullscreen" : "windowed").Append(", cursor ")
+				.AppendLine(Engine.CursorTexture == null ? "default" : Engine.CursorTexture.name);
 		var roots = root != null ? new[] { root } : Engine.Roots().ToArray();
 		foreach (GameObject go in roots) Print(go, "", sb);
 		return sb.ToString();
@@ -135,9 +168,7 @@ public static class Host
 	static void Print(GameObject go, string indent, StringBuilder sb)
 	{
 		if (!go.activeSelf) return;
-		Vector3 p = go.transform.position;
-		sb.Append(indent).Append(go.name).Append(" (").Append(p.x.ToString("0.##")).Append(',')
-			.Append(p.y.ToString("0.##")).Append(',').Append(p.z.ToString("0.##")).Append(')');
+		sb.Append(indent).Append(go.name).Append(' ').Append(V(go.transform.position));
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is Transform) continue;
@@ -146,7 +177,9 @@ public static class Host
 			if (c is UISprite) sb.Append(' ').Append(((UISprite)c).spriteName);
 			if (c is UIButton && !((UIButton)c).isEnabled) sb.Append(" disabled");
 			if (c is UICheckbox && ((UICheckbox)c).isChecked) sb.Append(" checked");
-			if (c is Behaviour && !((Behaviour)c).enabled) sb.Append(" off");
+			if (c is LineRenderer) sb.Append(' ').Append(V(((LineRenderer)c).GetPosition(0))).Append('-').Append(V(((LineRenderer)c).GetPosition(1)));
+			if (c is Light) sb.Append(" intensity ").Append(((Light)c).intensity.ToString("0.##"));
+			if (c is Behaviour && !((Behaviour)c).enabled || c is Renderer && !((Renderer)c).enabled) sb.Append(" off");
 			sb.Append(']');
 		}
 		sb.AppendLine();

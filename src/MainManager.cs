@@ -454,7 +454,8 @@ public class MainManager : MonoBehaviour
 	/// </param>
 	private void ValidationFinAchat( object _empty )
 	{
-		MapSelectionPopup.GetInstance().RefreshPopup();
+		if (showSelectionMapMenu)
+			MapSelectionPopup.GetInstance().RefreshPopup();
 	}
 
 	/// <summary>

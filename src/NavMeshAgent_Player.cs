@@ -246,8 +246,8 @@ public class NavMeshAgent_Player : MonoBehaviour {
 	
 	public float GetHauteurActuelle (bool inch) {
 		if ( inch ) {
-			// 100 cm divided by 30.48 cm per foot: 1.6 returns about 5.25.
-			return hauteurActuelle * 100 / 30.48f;
+			// 100 cm divided by 2.54 cm per inch: 1.6 returns about 63.
+			return hauteurActuelle * 100 / 2.54f;
 		} else {
 			return hauteurActuelle;
 		}

@@ -431,8 +431,6 @@ public class Tactic_Player : MonoBehaviour
 	{
 		Hashtable nbs = new Hashtable();
 
-		// Hashtable keys have no set order, so with several gaps the lowest free number is not
-		// guaranteed.
 		for (int i = 1; i < maxTeamBotsNumber + 1; i++)
 		{
 			nbs.Add(i, false);
@@ -446,7 +444,7 @@ public class Tactic_Player : MonoBehaviour
 			nbs[bot.GetTeamNumber()] = true;
 		}
 
-		foreach(int key in nbs.Keys)
+		for (int key = 1; key < maxTeamBotsNumber + 1; key++)
 		{
 			if(!(bool)nbs[key])
 				return key;

@@ -31,16 +31,17 @@ public class YesNoPopup : PopupBase
 	{
 		YesCallback = _yesCallback;
 		yesParameter = _yesParameter;
+		NoCallback = null;
+		noParameter = null;
 		
 		ShowPopup(_message);
 	}
 	
 	public void ShowPopup(string _message, ReponseDelegate _yesCallback, object _yesParameter, ReponseDelegate _noCallback, object _noParameter = null)
 	{
+		ShowPopup(_message, _yesCallback, _yesParameter);
 		NoCallback = _noCallback;
 		noParameter = _noParameter;
-				
-		ShowPopup(_message, _yesCallback, _yesParameter);
 	}
 	
 	private void Yes()

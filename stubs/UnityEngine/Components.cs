@@ -71,6 +71,7 @@ namespace UnityEngine
 		Vector3[] positions = new Vector3[2];
 
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
+		public Vector3 GetPosition(int index) { return positions[index]; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 	}
 
@@ -173,6 +174,6 @@ namespace UnityEngine
 
 	public static class Cursor
 	{
-		public static void SetCursor(Texture2D cursor, Vector2 hotspot, CursorMode mode) { }
+		public static void SetCursor(Texture2D cursor, Vector2 hotspot, CursorMode mode) { Engine.CursorTexture = cursor; }
 	}
 }

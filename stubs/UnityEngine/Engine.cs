@@ -23,20 +23,24 @@ namespace UnityEngine
 
 		internal class Invocation { public MonoBehaviour owner; public string method; public float due, rate; }
 
-		// Builds the named scene (after the old one is gone); false if the name is unknown.
-		public static Func<string, bool> SceneBuilder;
+		// The builder of the named scene, run once the old one is gone; null if there is no such scene.
+		public static Func<string, Action> SceneBuilder;
+		// The scenes of the asset bundles loaded in this run (a bundle holds the scene it is named after).
+		public static readonly HashSet<string> BundleScenes = new HashSet<string>();
 		public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static string PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static bool QuitRequested;
+		public static Texture2D CursorTexture;	// the cursor Cursor.SetCursor set; null: the system's
 
 		public static void Reset()
 		{
 			foreach (GameObject go in SceneObjects()) Kill(go);
 			Resources.Forget();
-			roots.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); loads.Clear();
+			roots.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); loads.Clear(); BundleScenes.Clear();
 			building = frameCount = 0;
 			inFrame = QuitRequested = false;
+			CursorTexture = null;
 			pendingLevel = null;
 			Application.loadedLevelName = "";
 			InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -179,18 +183,23 @@ namespace UnityEngine
 			}
 		}
 
-		// Destroys every root not kept by DontDestroyOnLoad, then has the host build the scene.
+		// Destroys every root not kept by DontDestroyOnLoad, then has the host build the scene. A scene
+		// that isn't there leaves the current one as it is.
 		internal static void Load(string level)
 		{
+			Action build = SceneBuilder == null ? null : SceneBuilder(level);
+			if (build == null)
+			{
+				Debug.LogError("Level '" + level + "' couldn't be loaded because it has not been added to the build settings.");
+				return;
+			}
 			foreach (GameObject go in roots.ToArray())
 				if (!go.keep) DestroyNow(go);
 			destroyQueue.RemoveAll(d => d.Key == null);
 			Application.loadedLevelName = level;
-			bool ok = false;
 			BeginBuild();
-			try { ok = SceneBuilder != null && SceneBuilder(level); }
+			try { build(); }
 			finally { EndBuild(); }
-			if (!ok) Debug.LogError("Level '" + level + "' couldn't be loaded because it has not been added to the build settings.");
 		}
 
 		// While building, components are not awoken; EndBuild awakes the active objects (Awake all, then OnEnable all).

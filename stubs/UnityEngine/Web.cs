@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): downloads of file:// and http:// addresses, asset bundles as plain files, local pings.
+// Stand-in for the Unity engine (UnityEngine): downloads of file:// and http:// addresses, asset bundles as plain files (each holds the scene it is named after), local pings.
 using System;
 using System.IO;
 using System.Linq;
@@ -59,7 +59,11 @@ namespace UnityEngine
 			get
 			{
 				Collect();
-				if (bundle == null && data != null) bundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(url) };
+				if (bundle == null && data != null)
+				{
+					bundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(url) };
+					Engine.BundleScenes.Add(bundle.name);
+				}
 				return bundle;
 			}
 		}
@@ -75,7 +79,7 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		public void Unload(bool unloadAllLoadedObjects) { }
+		public void Unload(bool unloadAllLoadedObjects) { Engine.BundleScenes.Remove(name); }
 	}
 
 	// Pings only this machine's own addresses; others, like silent ones, give -1.
