@@ -454,8 +454,7 @@ public class MainManager : MonoBehaviour
 	/// </param>
 	private void ValidationFinAchat( object _empty )
 	{
-		if (showSelectionMapMenu)
-			MapSelectionPopup.GetInstance().RefreshPopup();
+		MapSelectionPopup.GetInstance().RefreshPopup();
 	}
 
 	/// <summary>
@@ -466,7 +465,8 @@ public class MainManager : MonoBehaviour
 	/// </param>
 	private void AnnulationAchat( object _empty )
 	{
-		MapSelectionPopup.GetInstance().RefreshPopup();
+		if (showSelectionMapMenu)
+			MapSelectionPopup.GetInstance().RefreshPopup();
 	}
 
 	private void QuitApplication( object parameter )
