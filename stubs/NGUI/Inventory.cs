@@ -6,7 +6,7 @@ using UnityEngine;
 [Serializable]
 public class InvBaseItem
 {
-	public enum Slot { None, Weapon, Shield, Body, Shoulders, Bracers, Boots, Trinket }
+	public enum Slot { None, Weapon, Shield }
 
 	public int id;
 	public string name = "";
@@ -17,11 +17,11 @@ public class InvBaseItem
 
 public class InvGameItem
 {
-	public enum Quality { Broken, Cursed, Damaged, Worn, Sturdy, Polished, Improved, Crafted, Superior, Enchanted, Epic, Legendary }
+	public enum Quality { }
 
 	public int id;
 	public InvBaseItem baseItem;
-	public Quality quality = Quality.Sturdy;
+	public Quality quality;
 	public int itemLevel = 1;
 
 	public InvGameItem(int id, InvBaseItem bi) { this.id = id; baseItem = bi; }

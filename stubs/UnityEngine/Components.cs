@@ -117,7 +117,6 @@ namespace UnityEngine
 		static int BigEndian(byte[] b, int i) { return b[i] << 24 | b[i + 1] << 16 | b[i + 2] << 8 | b[i + 3]; }
 
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void Apply() { }
 
 		// A real PNG: black RGB pixels of the texture's size.
 		public byte[] EncodeToPNG()
@@ -169,7 +168,7 @@ namespace UnityEngine
 		public static bool supportsGyroscope { get; set; }
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Cursor
 	{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Sphere }
 
 	public sealed class GameObject : Object
 	{
@@ -58,8 +58,6 @@ namespace UnityEngine
 			activeField = value;
 			Engine.ActiveChanged(this, was);
 		}
-
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		internal void Attach(Component c)
 		{
@@ -123,18 +121,6 @@ namespace UnityEngine
 			int n = activeInHierarchy ? Engine.Send(this, methodName, value) : 0;
 			if (n == 0 && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			int n = 0;
-			foreach (GameObject go in Engine.Tree(this))
-				if (go.activeInHierarchy) n += Engine.Send(go, methodName, value);
-			if (n == 0 && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// By name or by path ("A/B", "/Root/B"), active objects only.

@@ -6,11 +6,7 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Delete = 127,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
-	}
+	public enum KeyCode { Escape = 27, Space = 32 }
 
 	public struct Touch
 	{

@@ -48,12 +48,6 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.keep = true;
 		}
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		// Active objects only; the array's element type is the type asked for.
 		public static Object[] FindObjectsOfType(Type type)
 		{
