@@ -95,7 +95,8 @@ public class BoudinLabel : MonoBehaviour
     private void OnDestroy()
     {
         // The tag's panel lives under HUDRoot, not under the label: it goes with it.
-        Destroy(UIFollow.gameObject);
+        if (UIFollow != null)
+            Destroy(UIFollow.gameObject);
 
         if (OnDelete != null)
             OnDelete(this);
@@ -128,7 +129,7 @@ public class BoudinLabel : MonoBehaviour
         MarchageManager.Instance.ActiveSelectionMode();
 
         // display label edition frame
-        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), (int)MarchageGUI.LabelActionEnum.BOUDIN);
+        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), MarchageGUI.LabelActionEnum.BOUDIN);
 
         MarchageGUI.Instance.OnLabelValidation += LabelValidation;
         MarchageGUI.Instance.OnLabelCancel += LabelCancel;

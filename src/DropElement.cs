@@ -126,7 +126,7 @@ public class DropElement : MonoBehaviour
     private void ChangeLabel()
     {
         MarchageManager.Instance.ActiveSelectionMode();
-        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), (int)MarchageGUI.LabelActionEnum.LABEL);
+        MarchageGUI.Instance.ShowLabelGroup(GetLabel(), MarchageGUI.LabelActionEnum.LABEL);
 
         MarchageGUI.Instance.OnLabelValidation += LabelValidation;
         MarchageGUI.Instance.OnLabelCancel += LabelCancel;

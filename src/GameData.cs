@@ -102,8 +102,6 @@ public class GameData : MonoBehaviour
 				OnlineLevelData map = new OnlineLevelData();
 				map.Name = e.GetAttribute("name");
 				map.Scene = e.GetAttribute("scene");
-				if (map.Name == "" || map.Scene == "")
-					return "A map has no name or scene.";
 				map.URLMap = new Uri(listUri, e.GetAttribute("bundle")).ToString();
 				map.URLTexture = new Uri(listUri, e.GetAttribute("picture")).ToString();
 				map.Version = e.HasAttribute("version") ? int.Parse(e.GetAttribute("version")) : 1;

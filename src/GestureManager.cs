@@ -38,7 +38,7 @@ public class GestureManager : MonoBehaviour {
 
 	private	List<GestureAction> actionList = new List<GestureAction>();
 
-	private int nbrTaps = 1;
+	private int nbrTaps = 0;
 	private float lastMultitapTime;
 	private float lastMouseUpdate = 0;
 

@@ -11,7 +11,7 @@ public class MarchageGUI : MonoBehaviour {
     public delegate void StringDelegate(string _param);
 
     // The maximum number of characters of each kind of label, as ShowLabelGroup takes it.
-    public enum LabelActionEnum { BOUDIN = 12, LABEL = 20 }
+    public static class LabelActionEnum { public const int BOUDIN = 12; public const int LABEL = 20; }
 
     /// <summary>
     /// Set in Awake; the last instance to wake wins, and nothing clears it on destroy.

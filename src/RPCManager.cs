@@ -14,7 +14,7 @@ public class RPCManager : MonoBehaviour {
 	{
 		Tactic_Player tacticPlayer = MarchageManager.Instance.GetTacticPlayer();
 		int number = tacticPlayer.GetUnusedTeamNumberInTeam(Bot.Team.Blue);
-		if(PhotonNetwork.isMasterClient && number != -1)
+		if(number != -1)
 			tacticPlayer.GenerateBot(_pos, _rotation, Bot.Team.Blue, number).SetPosture(_posture);
 	}
 	

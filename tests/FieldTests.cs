@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -10,10 +9,6 @@ public class FieldTests
 	// Screen (sx, sy) shows ground x = (sx / 512 - 1) * 40, z = (sy / 384 - 1) * 30 in the tactic view at start;
 	// a GUI widget at local (x, y) is at screen (512 + x, 384 + y).
 	const string M = "MarchageManager/GUI ", G = "MarchageManager/GUI/", Hud = "MarchageManager/HUD/", Popups = G + "Popups/";
-
-	static void Field() { Play.Start("Map_Free"); Play.Run("wait 1.5"); }
-
-	static void Tactic() { Field(); Play.Run("call " + M + "SwitchMode\nframes 1"); }
 
 	static void Tap(int x, int y) { Play.Run($"touch 0 {x} {y} Began\nframes 1\ntouch 0 {x} {y} Ended\nframes 1\nwait 0.5"); }
 
@@ -35,12 +30,6 @@ public class FieldTests
 		Play.Run("touch 0 200 200 Began\nframes 1\ntouch 0 200 300 Moved\nframes 1");
 		for (int i = 0; i < frames; i++) Play.Run("touch 0 200 300 Stationary\nframes 1");
 		Play.Run("touch 0 200 300 Ended\nframes 1");
-	}
-
-	static void DropBot(int team, int x, int y)
-	{
-		string host = G + "Tactic/Host/BotTeam" + team;
-		Play.Run($"call {host}DragButton OnClick\nset {host}DraggableItem Transform.localPosition {x},{y},0\nframes 1\ncall {M}GenerateBot\nwait 0.2");
 	}
 
 	static void DropLabel(int x, int y)
@@ -71,7 +60,7 @@ public class FieldTests
 	[Fact]
 	public void StartsWalkingWithOneCameraAndItsGui()
 	{
-		Field();
+		Play.Field();
 		Assert.True(Play.Get<Camera>("CamParent/VueJoueur").enabled);
 		Assert.False(Play.Get<Camera>("TacticPlayer/Camera").enabled);
 		Assert.True(Shown(G + "FPS") && Shown(G + "Top") && Shown("Joystick(Clone)"));
@@ -82,7 +71,7 @@ public class FieldTests
 	[Fact]
 	public void WalksLooksAndSetsPostureAndEyeHeight()
 	{
-		Field();
+		Play.Field();
 		Vector3 view = At("CamParent/VueJoueur").forward;
 		Walk(5);
 		Assert.True(At("PersoMarchage").position.z > -19.9f);
@@ -108,7 +97,7 @@ public class FieldTests
 	[Fact]
 	public void TacticViewSwitchesPansZoomsAndWalksOnDoubleTap()
 	{
-		Tactic();
+		Play.Tactic();
 		Assert.True(Play.Get<Camera>("TacticPlayer/Camera").enabled);
 		Assert.False(Play.Get<Camera>("CamParent/VueJoueur").enabled);
 		Assert.True(Shown(G + "Tactic") && !Shown(G + "FPS") && !Shown("Joystick(Clone)"));
@@ -128,13 +117,13 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void BotsAreDroppedFiveATeamMovedDeletedAndCleared()
+	public void BotsAreDroppedMovedDeletedAndCleared()
 	{
-		Tactic();
-		foreach (int x in new[] { -150, -50, 50, 150, 250, 0 }) DropBot(1, x, 150);
-		DropBot(2, 0, -100);
-		Assert.Equal(5, Tactics.GetNumberOfBotsInTeam(Bot.Team.Blue));
-		Assert.Equal(5, Engine.Find(G + "Tactic/Team1").GetComponentsInChildren<UISprite>().Length);
+		Play.Tactic();
+		Play.DropBot(1, 0, 150);
+		Play.DropBot(2, 0, -100);
+		Assert.Equal(1, Tactics.GetNumberOfBotsInTeam(Bot.Team.Blue));
+		Assert.Single(Engine.Find(G + "Tactic/Team1").GetComponentsInChildren<UISprite>());
 
 		// The red bot, at ground (0, -7.8): its menu, without TakeControl; then moved to ground (20, -15).
 		Tap(512, 284);
@@ -153,7 +142,7 @@ public class FieldTests
 		Assert.Empty(Tactics.GetTeam(Bot.Team.Red));
 		Assert.Empty(Engine.Find(G + "Tactic/Team2").GetComponentsInChildren<UISprite>());
 
-		DropBot(2, 0, -100);
+		Play.DropBot(2, 0, -100);
 		Play.Run("call " + M + "ClearTeamBlue\nframes 1");
 		Click(Popups + "YesNoPopup(Clone)/BtnYes");
 		Assert.Equal(0, Tactics.GetNumberOfBotsInTeam(Bot.Team.Blue));
@@ -164,7 +153,7 @@ public class FieldTests
 	[Fact]
 	public void LabelsAndCoverLabelsAreDroppedRenamedShownAndHidden()
 	{
-		Tactic();
+		Play.Tactic();
 		for (int i = 0; i < 15; i++) DropLabel(i * 10 - 80, 150);
 		Assert.Equal(14, Tactics.GetLabelsList().Count);
 
@@ -193,7 +182,7 @@ public class FieldTests
 	[Fact]
 	public void ShootingLinesAreDrawnAndTheLastDeleted()
 	{
-		Field();
+		Play.Field();
 		for (int i = 0; i < 2; i++) Play.Run("call " + M + "DrawLine\nframes 1");
 		LineDrawer drawer = LineDrawer.GetInstance();
 		Assert.Equal(2, drawer.lines.Count);
@@ -209,9 +198,9 @@ public class FieldTests
 	[Fact]
 	public void PlansAreSavedOverwrittenLoadedDeletedAndReset()
 	{
-		Tactic();
+		Play.Tactic();
 		Play.Run("call " + M + "DrawLine");
-		DropBot(1, 0, 150);
+		Play.DropBot(1, 0, 150);
 		DropLabel(100, 150);
 		Tap(512, 256);
 		Rename("Wall");
@@ -222,7 +211,7 @@ public class FieldTests
 		Assert.True(File.Exists(file));
 
 		Play.Run("call " + M + "Resume");
-		DropBot(2, 0, -100);
+		Play.DropBot(2, 0, -100);
 		Play.Run("call " + M + "Pause\ncall " + M + "Save\nframes 1\nset " + Popups + "SavePopup(Clone)/SaveName UIInput.text Plan1");
 		Click(Popups + "SavePopup(Clone)/BtnSave");
 		Assert.Contains("replace Plan1", Play.Text(Popups + "YesNoPopup(Clone)/Message"));
@@ -254,7 +243,7 @@ public class FieldTests
 	[Fact]
 	public void PauseOptionsHelpAndQuitBackToTheMenuOnline()
 	{
-		Field();
+		Play.Field();
 		Play.Run("call " + M + "Pause");
 		Walk(3);
 		Assert.Equal(-20, At("PersoMarchage").position.z, 3);
@@ -288,8 +277,8 @@ public class FieldTests
 	[Fact]
 	public void PlayModeCountsDownAndTheLinkedPlayerMovesItsBot()
 	{
-		Tactic();
-		DropBot(1, 0, 150);
+		Play.Tactic();
+		Play.DropBot(1, 0, 150);
 		Tap(512, 534);
 		Click(Hud + "BotMenu(Clone)/TakeControl");
 		Bot bot = Tactics.GetTeam(Bot.Team.Blue)[0];
@@ -323,7 +312,7 @@ public class FieldTests
 	[Fact]
 	public void ChatSendsWhatIsTypedToTheList()
 	{
-		Field();
+		Play.Field();
 		Play.Run("set " + G + "Chat/Input UIInput.text Hello team\ncall " + G + "Chat/Input OnSubmit\nframes 1");
 		Assert.Contains("Hello team", Play.Text(G + "Chat/TextList"));
 		Assert.Equal("", Play.Get<UIInput>(G + "Chat/Input").text);
@@ -332,7 +321,7 @@ public class FieldTests
 	[Fact]
 	public void ScreenshotIsSavedAndShared()
 	{
-		Field();
+		Play.Field();
 		Play.Run("call " + M + "TakeScreenshot\nframes 3");
 		Assert.Contains("screenshot on Facebook", Play.Text(Popups + "YesNoPopup(Clone)/Message"));
 		Click(Popups + "YesNoPopup(Clone)/BtnYes");
@@ -343,13 +332,13 @@ public class FieldTests
 	[Fact]
 	public void SightViewSightLineAndFullScreen()
 	{
-		Tactic();
+		Play.Tactic();
 		Assert.False(Shown("CamParent/VueJoueur/Sight"));
 		Play.Run("call " + M + "ShowHideSightView\nframes 1");
 		Assert.True(Shown("CamParent/VueJoueur/Sight"));
 		Assert.Equal("Hide view", Play.Text(G + "Sight/BtnSightView"));
 
-		DropBot(1, 0, 150);
+		Play.DropBot(1, 0, 150);
 		Tap(512, 534);
 		Click(Hud + "BotMenu(Clone)/Sight");
 		Assert.False(Play.Get<LineRenderer>("PRB_BotsDropElement(Clone)/SightLine").enabled);
@@ -357,19 +346,15 @@ public class FieldTests
 		Assert.True(Play.Get<LineRenderer>("PRB_BotsDropElement(Clone)/SightLine").enabled);
 
 		bool full = Screen.fullScreen;
-		TextWriter console = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { Play.Run("call " + M + "FullScreen\nwait 1.5"); }
-		finally { Console.SetOut(console); }
+		string log = Play.Log("call " + M + "FullScreen\nwait 1.5");
 		Assert.NotEqual(full, Screen.fullScreen);
-		Assert.DoesNotContain("Error", log.ToString());
+		Assert.DoesNotContain("Error", log);
 	}
 
 	[Fact]
 	public void BotOnDemandPlacesABlueBotWhereTheWalkerStands()
 	{
-		Field();
+		Play.Field();
 		Play.Run("call " + M + "Genoux\nframes 1");
 		RPCManager.GetInstance().BotOnDemand();
 		Play.Run("frames 2");

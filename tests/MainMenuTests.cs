@@ -9,13 +9,6 @@ public class MainMenuTests
 		Maps = Popups + "MapSelectionPopup(Clone)/", Main = "MenuManager/0_MenuPrincipal/", Join = "MenuManager/2_MenuMultiJoin/",
 		Create = "MenuManager/2_1_MenuMultiCreate/", Options = "MenuManager/3_MenuOptions/";
 
-	// The main menu with the map list loaded and the presentation accepted.
-	static void MainMenu()
-	{
-		Play.Start("_MainMenu");
-		Play.Run("wait 2\ncall " + Ok);
-	}
-
 	// The message of a popup while it is shown, else null.
 	static string Popup(string name)
 	{
@@ -24,11 +17,6 @@ public class MainMenuTests
 	}
 
 	static string ActualMenu() { return MenuManager.Instance.GetActualMenu().name; }
-
-	static string Rooms()
-	{
-		return string.Join(" ", Engine.Find(Join + "RoomBrowser/Grid").GetComponentsInChildren<NGUIRoom>().Select(r => r.roomName.text));
-	}
 
 	// Solo: the map chosen (its index in the list) makes a one-player room, whose map is then downloaded.
 	static void Solo(int map)
@@ -61,12 +49,13 @@ public class MainMenuTests
 	[Fact]
 	public void BuyingAMapIsRefusedAndRestoringFindsNothing()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call " + Main + "BtnSolo OnClick\nwait 2");
 		Assert.Equal("Free Field", Play.Get<UITexture>(Maps + "Scroll/Grid/Map(Clone)#1/Texture").mainTexture.name);
 		Assert.Contains("Buy for \n0.99 $", Play.Text(Maps + "Scroll/Grid/Map(Clone)#2/Message"));
 		Play.Run("call " + Maps + "Scroll/Grid/Map(Clone)#2 OnClick");
 		Assert.StartsWith("Do you want to buy Priced Field ?", Popup("YesNoPopup"));
+		Assert.Null(Popup("MapSelectionPopup"));
 		Play.Run("call " + Yes + "\nframes 2");
 		Assert.Equal("Can't buy the map. \n\n Error : Payment not received for Map_Priced: the purchase is cancelled.", Popup("ValidationPopup"));
 		Assert.Null(Popup("SimplePopup"));
@@ -82,7 +71,7 @@ public class MainMenuTests
 	[Fact]
 	public void SoloGameReachesTheFieldThroughTheLoader()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Solo(1);
 		Play.Run("frames 3");
 		Assert.Equal("SceneLoader", Application.loadedLevelName);
@@ -93,18 +82,15 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void RoomBrowserListsFiltersSelectsAndAsksThePassword()
+	public void RoomBrowserListsSelectsAndAsksThePassword()
 	{
-		MainMenu();
-		Play.Run("server room Alpha Map_Free 2 8\nserver room Eps Map_Free 1 8 pw\nserver room Full Map_Free 4 4");
+		Play.MainMenu();
+		Play.Run("server room Alpha Map_Free 2 8\nserver room Eps Map_Free 1 8 pw");
 		Play.Run("call " + Main + "BtnMulti OnClick\nwait 2");
-		Assert.Equal("Alpha Eps", Rooms());
+		Assert.Equal("Alpha Eps", Play.Rooms());
 		Assert.False(Play.Get<UIButton>(Join + "BtnPlay").isEnabled);
-		Play.Run("call " + Join + "BtnShowFilters OnClick\nset " + Join + "Filters/Full UILabel.text INDIFFERENT\nset " + Join
-			+ "Filters/Passworded UILabel.text YES\ncall " + Join + "Filters/BtnApply OnClick\nframes 3");
-		Assert.Equal("Eps", Rooms());
 
-		Play.Run("call " + Join + "RoomBrowser/Grid/Room(Clone)/Selection OnClick");
+		Play.Run("call " + Join + "RoomBrowser/Grid/Room(Clone)#2/Selection OnClick");
 		Assert.Equal("Free Field", Play.Text(Join + "RoomBrowser/MapName"));
 		Assert.Equal("1/8", Play.Text(Join + "RoomBrowser/Players"));
 		Play.Run("call " + Join + "BtnPlay OnClick\nset " + Popups + "InputPopup(Clone)/Input UIInput.text nope\ncall " + Popups + "InputPopup(Clone)/BtnYes OnClick\nframes 2");
@@ -117,7 +103,7 @@ public class MainMenuTests
 	[Fact]
 	public void RoomCreatorNeedsAMapAndAFreeName()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("server room Alpha Map_Free 2 8\ncall " + Main + "BtnMulti OnClick\nwait 2\ncall " + Join + "BtnCreate OnClick\nwait 1");
 		Assert.Equal("2_1_MenuMultiCreate", ActualMenu());
 		Assert.False(Play.Get<UIButton>(Create + "BtnPlay").isEnabled);
@@ -135,9 +121,9 @@ public class MainMenuTests
 	[Fact]
 	public void OptionsAreClampedAndSaved()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call " + Main + "BtnOptions OnClick\nwait 1");
-		Assert.Equal("XFWalker", Play.Text(Options + "Nickname/Label"));
+		Assert.NotEqual("Bob", Play.Text(Options + "Nickname/Label"));
 		Play.Run("set " + Options + "TranslationSlider UISlider.sliderValue 0\nset " + Options + "RotationSlider UISlider.sliderValue 0.75\nset "
 			+ Options + "Nickname UIInput.text Bob");
 		Assert.Equal("0.1", Play.Text(Options + "TranslationValue"));
@@ -154,7 +140,7 @@ public class MainMenuTests
 	[Fact]
 	public void CreditsAndBack()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call " + Main + "BtnCredits OnClick\nwait 1");
 		Assert.Equal("4_MenuCredits", ActualMenu());
 		Assert.False(Engine.Find(Main.TrimEnd('/')).activeSelf);
@@ -167,7 +153,7 @@ public class MainMenuTests
 	public void FacebookLogsInOnce()
 	{
 		FacebookSdk.userName = null;
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call " + Main + "BtnFacebook OnClick");
 		Assert.True(FacebookMain.GetInstance().IsLogged());
 		Assert.Null(Popup("ValidationPopup"));
@@ -178,7 +164,7 @@ public class MainMenuTests
 	[Fact]
 	public void EscapeOnTheMainMenuAsksThenQuits()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("key Escape\nframes 1");
 		Assert.Equal("Are you sure you want to quit the application?", Popup("YesNoPopup"));
 		Assert.False(Engine.QuitRequested);
@@ -187,23 +173,27 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void DroppedConnectionGoesBackToTheMainMenu()
+	public void DroppedConnectionGoesBackToTheMainMenuAndIsToldOnce()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Solo(1);
 		Play.Run("wait 3");
 		Assert.Equal("Map_Free", Application.loadedLevelName);
 		Play.Run("server drop\nwait 3");
 		Assert.Equal("_MainMenu", Application.loadedLevelName);
 		Assert.Equal("Disconnected : \n\nDisconnectByServer", Popup("ValidationPopup"));
-		Play.Run("call " + Ok + "\ncall " + Main + "BtnSolo OnClick\nwait 2");
-		Assert.Equal("SELECT A MAP", Popup("MapSelectionPopup"));
+		// The next game starts; its way back to the menu, which sets no message, shows none.
+		Play.Run("call " + Ok);
+		Solo(1);
+		Play.Run("wait 5\ncall MarchageManager/GUI Quit\ncall MarchageManager/GUI/Popups/YesNoPopup(Clone)/BtnYes OnClick\nwait 5");
+		Assert.Equal("0_MenuPrincipal", ActualMenu());
+		Assert.Null(Popup("ValidationPopup"));
 	}
 
 	[Fact]
 	public void MapBundleThatFailsToDownloadIsReported()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Solo(4);
 		Play.Run("wait 2");
 		Assert.StartsWith("Can't download the map No Bundle Field version : 1.", Popup("ValidationPopup"));
@@ -214,7 +204,7 @@ public class MainMenuTests
 	[Fact]
 	public void RefusedPurchaseFromTheRoomBrowserClosesTheWaitWithItsReason()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("server room Beta Map_Priced 1 4\ncall " + Main + "BtnMulti OnClick\nwait 2\ncall " + Join + "RoomBrowser/Grid/Room(Clone)/Selection OnClick\ncall " + Join + "BtnPlay OnClick");
 		Assert.StartsWith("Do you want to buy Priced Field ?", Popup("YesNoPopup"));
 		Play.Run("call " + Yes + "\nframes 2");

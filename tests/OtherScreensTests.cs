@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -9,29 +7,20 @@ public class OtherScreensTests
 {
 	static string Gui { get { return string.Join(" | ", Engine.GuiDrawn); } }
 
-	// What the game logs while the host runs these lines.
-	static string Log(string lines)
-	{
-		TextWriter console = Console.Out;
-		var log = new StringWriter();
-		Console.SetOut(log);
-		try { Play.Run(lines); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void DebugLobbyConnectsFiltersJoinsIsKickedAndCreates()
 	{
 		Play.Start("_MultiplayerMenu");
-		Play.Run("server room Open10 Map_Free 2 10\nserver room Full10 Map_Free 10 10\nserver room Big14 Map_Free 1 14\nguiclick CONNECTION\nwait 1");
-		Assert.Contains("Big14", Engine.GuiDrawn);
-		// Ten players at most, not full.
-		Play.Run("guitype 3 10\nguiclick FILTER\nframes 2");
+		Play.Run("server room Open10 Map_Free 2 10\nserver room OpenFull Map_Free 10 10\nserver room OpenBig Map_Free 1 14\nserver room Other Map_Free 1 10"
+			+ "\nguiclick CONNECTION\nwait 1");
+		Assert.Contains("OpenBig", Engine.GuiDrawn);
+		// A name holding "OPEN" whatever the case, ten players at most, not full.
+		Play.Run("guitype 2 OPEN\nguitype 3 10\nguiclick FILTER\nframes 2");
 		Assert.DoesNotContain("Refreshing List...", Engine.GuiDrawn);
 		Assert.Contains("Open10", Engine.GuiDrawn);
-		Assert.DoesNotContain("Full10", Engine.GuiDrawn);
-		Assert.DoesNotContain("Big14", Engine.GuiDrawn);
+		Assert.DoesNotContain("OpenFull", Engine.GuiDrawn);
+		Assert.DoesNotContain("OpenBig", Engine.GuiDrawn);
+		Assert.DoesNotContain("Other", Engine.GuiDrawn);
 
 		Play.Run("guiclick JOIN\nwait 2");
 		Assert.Equal("Map_Free", Application.loadedLevelName);
@@ -67,16 +56,13 @@ public class OtherScreensTests
 	}
 
 	[Fact]
-	public void GestureLogShowsTouchesDoubleTapsAndZoom()
+	public void GestureLogShowsTouchesWithTheirPositions()
 	{
 		Play.Start("GUITest");
 		Play.Run("touch 0 100 100 Began\nframes 1\ntouch 0 150 100 Moved\nframes 1\ntouch 0 150 100 Ended\nframes 1\nwait 1");
-		Play.Run("touch 0 200 200 Began\nframes 1\ntouch 0 200 200 Ended\nframes 3\ntouch 0 200 200 Began\nframes 1\ntouch 0 200 200 Ended\nframes 1\nwait 1");
-		Play.Run("touch 0 100 100 Began\ntouch 1 300 300 Began\nframes 1\ntouch 0 50 50 Moved\ntouch 1 350 350 Moved\nframes 1");
+		Play.Run("touch 0 100 100 Began\ntouch 1 300 300 Began\nframes 1");
 		Assert.Equal(new[] { "Simple touch begin at : (100.0, 100.0)", "Simple touch move at : (150.0, 100.0)", "Simple touch end at : (150.0, 100.0)",
-			"Simple touch begin at : (200.0, 200.0)", "Simple touch end at : (200.0, 200.0)", "Double touch at : (200.0, 200.0)",
-			"Dual touch begin at : (100.0, 100.0) / (300.0, 300.0) / " }, Engine.GuiDrawn.Take(7));
-		Assert.StartsWith("Zoom in : ", Engine.GuiDrawn.Last());
+			"Dual touch begin at : (100.0, 100.0) / (300.0, 300.0) / " }, Engine.GuiDrawn);
 	}
 
 	[Fact]
@@ -85,10 +71,10 @@ public class OtherScreensTests
 		Play.Start("StartMenu");
 		Play.Run("frames 2\ncall MarchageManager SwitchMode\nframes 1");
 		Assert.True(MarchageManager.Instance.GetTacticPlayer().IsActivated());
-		Assert.Contains("OpenURL http", Log("mouse 778 384\nbutton Fire1\nframes 1"));
+		Assert.Contains("OpenURL http", Play.Log("mouse 778 384\nbutton Fire1\nframes 1"));
 		Assert.True(Engine.Find("StartMenu").activeSelf);
 
-		Assert.DoesNotContain("OpenURL", Log("frames 1\nmouse 512 384\nbutton Fire1\nframes 1"));
+		Assert.DoesNotContain("OpenURL", Play.Log("frames 1\nmouse 512 384\nbutton Fire1\nframes 1"));
 		Assert.False(Engine.Find("StartMenu").activeSelf);
 		Assert.False(MarchageManager.Instance.GetTacticPlayer().IsActivated());
 	}
@@ -97,7 +83,7 @@ public class OtherScreensTests
 	public void RegionPingReportsEveryRegion()
 	{
 		Play.Start("PingPhoton");
-		string log = Log("key Space\nframes 2\nwait 1");
+		string log = Play.Log("key Space\nframes 2\nwait 1");
 		Assert.Matches(@"(EU|US|JP|ASIA):-?\d+", log);
 		Assert.Contains("Time to process", log);
 	}

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -29,5 +31,41 @@ public static class Play
 	public static string Text(string path)
 	{
 		return Get<UILabel>(path).text;
+	}
+
+	// What the game logs while the host runs these lines.
+	public static string Log(string lines)
+	{
+		TextWriter console = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { Run(lines); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
+	// The main menu with the map list loaded and the presentation accepted.
+	public static void MainMenu()
+	{
+		Start("_MainMenu");
+		Run("wait 2\ncall NGUIPopupRoot/ValidationPopup(Clone)/BtnOk OnClick");
+	}
+
+	// The rooms the main menu's room browser lists.
+	public static string Rooms()
+	{
+		return string.Join(" ", Engine.Find("MenuManager/2_MenuMultiJoin/RoomBrowser/Grid").GetComponentsInChildren<NGUIRoom>().Select(r => r.roomName.text));
+	}
+
+	// A map scene started offline: walking, or in the tactic view.
+	public static void Field() { Start("Map_Free"); Run("wait 1.5"); }
+
+	public static void Tactic() { Field(); Run("call MarchageManager/GUI SwitchMode\nframes 1"); }
+
+	// A bot dropped where the GUI widget (x, y) is, at screen (512 + x, 384 + y).
+	public static void DropBot(int team, int x, int y)
+	{
+		string host = "MarchageManager/GUI/Tactic/Host/BotTeam" + team;
+		Run($"call {host}DragButton OnClick\nset {host}DraggableItem Transform.localPosition {x},{y},0\nframes 1\ncall MarchageManager/GUI GenerateBot\nwait 0.2");
 	}
 }

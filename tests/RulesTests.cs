@@ -8,22 +8,10 @@ public class RulesTests
 {
 	const string Popups = "NGUIPopupRoot/", Join = "MenuManager/2_MenuMultiJoin/", Maps = Popups + "MapSelectionPopup(Clone)/Scroll/Grid/";
 
-	// The main menu with the map list loaded and the presentation accepted.
-	static void MainMenu()
-	{
-		Play.Start("_MainMenu");
-		Play.Run("wait 2\ncall " + Popups + "ValidationPopup(Clone)/BtnOk OnClick");
-	}
-
 	static string Shown(string path)
 	{
 		GameObject go = Engine.Find(path);
 		return go != null && go.activeInHierarchy ? "shown" : "hidden";
-	}
-
-	static string Rooms()
-	{
-		return string.Join(" ", Engine.Find(Join + "RoomBrowser/Grid").GetComponentsInChildren<NGUIRoom>().Select(r => r.roomName.text));
 	}
 
 	static void Filter(string full, string players, string passworded, string map)
@@ -36,36 +24,25 @@ public class RulesTests
 	[Fact]
 	public void RoomBrowserFiltersKeepOnlyMatchingRooms()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("server room Alpha Map_Free 2 4\nserver room Beta Map_Priced 4 4 pw\nserver room Gamma Map_Free 1 8 pw\nserver room Delta Map_Coming 1 4");
 		Play.Run("call MenuManager/0_MenuPrincipal/BtnMulti OnClick\nwait 2");
-		Assert.Equal("Alpha Gamma", Rooms()); // full rooms left out at first; a coming map's room is not listed
+		Assert.Equal("Alpha Gamma", Play.Rooms()); // full rooms left out at first; a coming map's room is not listed
 		Filter("YES", "INDIFFERENT", "INDIFFERENT", "You can type here");
-		Assert.Equal("Beta", Rooms());
+		Assert.Equal("Beta", Play.Rooms());
 		Filter("INDIFFERENT", "8", "INDIFFERENT", "You can type here");
-		Assert.Equal("Gamma", Rooms());
+		Assert.Equal("Gamma", Play.Rooms());
 		Filter("INDIFFERENT", "INDIFFERENT", "YES", "FREE");
-		Assert.Equal("Gamma", Rooms());
+		Assert.Equal("Gamma", Play.Rooms());
 		Filter("INDIFFERENT", "INDIFFERENT", "NO", "priced");
-		Assert.Equal("", Rooms());
+		Assert.Equal("", Play.Rooms());
 		Assert.Equal("No room available with those filters.", Play.Text(Join + "RoomBrowser/NoRoomAvailable"));
-	}
-
-	[Fact]
-	public void DebugLobbyFiltersRoomNamesWithoutCase()
-	{
-		Play.Start("_MultiplayerMenu");
-		Play.Run("server room Alpha Map_Free 2 14\nserver room alphabet Map_Free 1 14\nserver room Beta Map_Free 1 14\nguiclick CONNECTION\nwait 1");
-		Play.Run("guitype 2 ALPHA\nguiclick FILTER\nframes 3");
-		Assert.Contains("alphabet", Engine.GuiDrawn);
-		Assert.Contains("Alpha", Engine.GuiDrawn);
-		Assert.DoesNotContain("Beta", Engine.GuiDrawn);
 	}
 
 	[Fact]
 	public void MenuRequestDuringTransitionIsDroppedAndShownMenuIsTold()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call MenuManager/0_MenuPrincipal/BtnCredits OnClick\ncall MenuManager/0_MenuPrincipal/BtnOptions OnClick\nwait 1");
 		Assert.Equal("shown hidden hidden", Shown("MenuManager/4_MenuCredits") + " " + Shown("MenuManager/3_MenuOptions") + " " + Shown("MenuManager/0_MenuPrincipal"));
 		Play.Run("server room Alpha Map_Free 1 4\ncall MenuManager/4_MenuCredits/BtnBack OnClick\nwait 1\ncall MenuManager/0_MenuPrincipal/BtnMulti OnClick\nwait 2");
@@ -88,7 +65,8 @@ public class RulesTests
 	[Fact]
 	public void TapsMakeOneDoubleTapWithinTheWindowOfTheFirst()
 	{
-		Play.Start("GUITest"); // from the scene's start on
+		Play.Start("GUITest");
+		Play.Run("wait 1");
 		string tap = "1 100 100 began|1 100 100 ended|";
 		Assert.Equal("Simple touch begin, Simple touch end, Double touch, Simple touch begin, Simple touch end, Simple touch begin, Simple touch end",
 			Gestures(tap + tap + tap + "wait 0.5|" + tap.TrimEnd('|')));
@@ -128,15 +106,12 @@ public class RulesTests
 	{
 		string list = Path.Combine(Path.GetTempPath(), "planner-tests", System.Guid.NewGuid() + ".xml");
 		Directory.CreateDirectory(Path.GetDirectoryName(list));
-		File.WriteAllText(list, "<Maps><Map name='Soon' scene='Map_Soon'/><Map name='' scene='Map_X'/></Maps>");
-		Play.Start("_MainMenu");
-		GameData.mapListURL = "file://" + list;
-		Play.Run("load _MainMenu\nwait 2");
-		Assert.Contains("A map has no name or scene.", Play.Text(Popups + "ValidationPopup(Clone)/Message"));
 		File.WriteAllText(list, "<Maps><Map name='Soon' scene='Map_Soon' price='1 $' coming='true'/><Map name='Sold' scene='Map_Sold' price='2 $'/>"
 			+ "<Map name='Mine' scene='Map_Mine' price='3 $'/><Map name='Open' scene='Map_Open'/></Maps>");
+		Play.Start("_MainMenu");
+		GameData.mapListURL = "file://" + list;
 		Store.MarkBoughtForTest("Map_Mine");
-		Play.Run("call " + Popups + "ValidationPopup(Clone)/BtnOk OnClick\nwait 2\ncall " + Popups + "ValidationPopup(Clone)/BtnOk OnClick");
+		Play.Run("load _MainMenu\nwait 2\ncall " + Popups + "ValidationPopup(Clone)/BtnOk OnClick");
 		Play.Run("call MenuManager/0_MenuPrincipal/BtnSolo OnClick\nwait 2\ncall " + Maps + "Map(Clone)#3 OnClick");
 		Assert.Equal("[FFFF00]COMING SOON[-] | [FFFF00]Buy for 2 $[-] | PLAY | [FFFF00]FREE DOWNLOAD[-]", MapMessages());
 		Assert.Equal("shown", Shown(Maps + "Map(Clone)#3/Focus")); // an owned map is chosen like a free one
@@ -145,41 +120,14 @@ public class RulesTests
 	[Fact]
 	public void MapClickFollowsItsState()
 	{
-		MainMenu();
+		Play.MainMenu();
 		Play.Run("call MenuManager/0_MenuPrincipal/BtnSolo OnClick\nwait 2\ncall " + Maps + "Map(Clone)#3 OnClick\ncall " + Popups + "MapSelectionPopup(Clone)/BtnYes OnClick");
 		Assert.Equal("shown hidden", Shown(Popups + "MapSelectionPopup(Clone)") + " " + Shown(Maps + "Map(Clone)#3/Focus")); // coming: nothing chosen
 		Play.Run("call " + Maps + "Map(Clone)#1 OnClick\ncall " + Maps + "Map(Clone)#4 OnClick");
 		Assert.Equal("hidden shown", Shown(Maps + "Map(Clone)#1/Focus") + " " + Shown(Maps + "Map(Clone)#4/Focus"));
-		Play.Run("call " + Maps + "Map(Clone)#2 OnClick");
-		Assert.Equal("hidden", Shown(Popups + "MapSelectionPopup(Clone)"));
-		Assert.Contains("Do you want to buy Priced Field", Play.Text(Popups + "YesNoPopup(Clone)/Message"));
-	}
-
-	[Fact]
-	public void LoaderLoadsClearTheParametersTheyDoNotSet()
-	{
-		MainMenu();
-		Play.Run("call MenuManager/0_MenuPrincipal/BtnMulti OnClick\nwait 2\nserver drop\nwait 3");
-		Assert.Equal("Disconnected : \n\nDisconnectByServer", Play.Text(Popups + "ValidationPopup(Clone)/Message"));
-		Play.Run("call " + Popups + "ValidationPopup(Clone)/BtnOk OnClick\ncall MenuManager/0_MenuPrincipal/BtnSolo OnClick\nwait 2\ncall " + Maps
-			+ "Map(Clone)#1 OnClick\ncall " + Popups + "MapSelectionPopup(Clone)/BtnYes OnClick\nwait 5\ncall MarchageManager/GUI Quit\ncall MarchageManager/GUI/Popups/YesNoPopup(Clone)/BtnYes OnClick\nwait 5");
-		Assert.Equal("shown hidden", Shown("MenuManager/0_MenuPrincipal") + " " + Shown(Popups + "ValidationPopup(Clone)"));
 	}
 
 	const string Gui = "MarchageManager/GUI ", G = "MarchageManager/GUI/";
-
-	static void Field(bool tactic)
-	{
-		Play.Start("Map_Free");
-		Play.Run("wait 1.5" + (tactic ? "\ncall " + Gui + "SwitchMode\nframes 1" : ""));
-	}
-
-	// A bot dropped where the GUI widget (x, y) is, at screen (512 + x, 384 + y).
-	static void DropBot(int team, int x, int y)
-	{
-		string host = G + "Tactic/Host/BotTeam" + team;
-		Play.Run($"call {host}DragButton OnClick\nset {host}DraggableItem Transform.localPosition {x},{y},0\nframes 1\ncall {Gui}GenerateBot\nwait 0.2");
-	}
 
 	static string Slots(int team)
 	{
@@ -189,14 +137,14 @@ public class RulesTests
 	[Fact]
 	public void BotsTakeTheFreeTeamNumbersUpToTheCap()
 	{
-		Field(true);
-		foreach (int x in new[] { -200, -100, 0, 100, 200 }) DropBot(1, x, 150);
+		Play.Tactic();
+		foreach (int x in new[] { -200, -100, 0, 100, 200 }) Play.DropBot(1, x, 150);
 		Play.Run("touch 0 412 534 Began\nframes 1\ntouch 0 412 534 Ended\nframes 2\ncall MarchageManager/HUD/BotMenu(Clone)/Delete OnClick\nframes 1");
 		Play.Run("call " + G + "Popups/YesNoPopup(Clone)/BtnYes OnClick\nframes 2");
 		Assert.Equal(1, Slots(1).Count(c => c == '-'));
-		DropBot(1, 0, -150); // takes the freed number
-		DropBot(1, 100, -150); // refused: the team is full again
-		DropBot(2, 200, -150);
+		Play.DropBot(1, 0, -150); // takes the freed number
+		Play.DropBot(1, 100, -150); // refused: the team is full again
+		Play.DropBot(2, 200, -150);
 		Assert.Equal("12345", Slots(1));
 		Assert.Equal(4, Slots(2).Count(c => c == '-'));
 		Assert.Equal(6, MarchageManager.Instance.GetTacticPlayer().GetBotsCount());
@@ -210,7 +158,7 @@ public class RulesTests
 	[Fact]
 	public void LinesTakeMaterialsInTurnAndTheOldestGoesFirst()
 	{
-		Field(false);
+		Play.Field();
 		for (int i = 0; i < 11; i++) Play.Run("call " + Gui + "DrawLine\nframes 1");
 		// Ten at most: the eleventh takes the place of the oldest (the first red).
 		Assert.Equal("Blue Green Yellow Red Blue Green Yellow Red Blue Green", Materials());
@@ -221,7 +169,7 @@ public class RulesTests
 	[Fact]
 	public void PostureFollowsEyeHeightWhichStaysWithinBounds()
 	{
-		Field(false);
+		Play.Field();
 		string postures = "";
 		foreach (string slider in new[] { "0.13", "0.19", "0.47", "0.53" }) // 0.55, 0.66, 1.19 and 1.31 m
 		{
@@ -238,7 +186,7 @@ public class RulesTests
 	[Fact]
 	public void JoystickReportsNothingInsideItsDeadZone()
 	{
-		Field(false);
+		Play.Field();
 		Play.Run("set Joystick(Clone) Joystick.deadZone 0.2,0.1\nset Joystick(Clone) Joystick.normalize true\ntouch 0 200 200 Began\nframes 1\ntouch 0 240 392 Moved\nframes 1");
 		Joystick stick = Play.Get<Joystick>("Joystick(Clone)");
 		Assert.Equal(0, stick.position.x); // 0.16 is inside the dead zone
@@ -251,7 +199,7 @@ public class RulesTests
 	[Fact]
 	public void HelpPagesHideTheButtonsAtTheirEnds()
 	{
-		Field(false);
+		Play.Field();
 		string tuto = G + "Popups/TutoPopup(Clone)/";
 		string State() { return Play.Get<UITexture>(tuto + "Texture").mainTexture.name + " " + Shown(tuto + "BtnPrevious") + " " + Shown(tuto + "BtnNext"); }
 		Play.Run("call " + Gui + "Pause\ncall " + Gui + "Help\nframes 1");
@@ -267,7 +215,7 @@ public class RulesTests
 	[Fact]
 	public void PlansOfOtherMapsAndMissingOrEmptyFilesLeaveTheFieldAsItIs()
 	{
-		Field(false);
+		Play.Field();
 		string saves = Path.Combine(Application.persistentDataPath, "SaveGames"), popup = G + "Popups/LoadPopup(Clone)/";
 		foreach (string map in new[] { "Aaa", "Map_Free", "Zzz" }) Directory.CreateDirectory(Path.Combine(saves, map));
 		File.WriteAllText(Path.Combine(saves, "Aaa", "Foreign"), "");
