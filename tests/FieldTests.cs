@@ -81,10 +81,10 @@ public class FieldTests
 		Play.Run("call " + M + "Genoux\nframes 1");
 		Assert.Equal("0.9 M", Play.Text(G + "FPS/HauteurMetres"));
 		Assert.Equal(0.9f, At("CamParent").position.y, 2);
-		string inches = Play.Text(G + "FPS/HauteurInchs");
+		Assert.Equal("35.4 IN", Play.Text(G + "FPS/HauteurInchs"));
 		Play.Run("call " + M + "Couche\nframes 1");
 		Assert.Equal("0.3 M", Play.Text(G + "FPS/HauteurMetres"));
-		Assert.NotEqual(inches, Play.Text(G + "FPS/HauteurInchs"));
+		Assert.Equal("11.8 IN", Play.Text(G + "FPS/HauteurInchs"));
 		Play.Run("call " + M + "OnSliderChange 1\nframes 1");
 		Assert.Equal("2.2 M", Play.Text(G + "FPS/HauteurMetres"));
 		Assert.Equal(2.2f, At("CamParent").position.y, 2);
@@ -122,8 +122,9 @@ public class FieldTests
 		Play.Tactic();
 		Play.DropBot(1, 0, 150);
 		Play.DropBot(2, 0, -100);
-		Assert.Equal(1, Tactics.GetNumberOfBotsInTeam(Bot.Team.Blue));
-		Assert.Single(Engine.Find(G + "Tactic/Team1").GetComponentsInChildren<UISprite>());
+		Assert.Equal(1, Tactics.GetTeam(Bot.Team.Blue)[0].GetTeamNumber());
+		Assert.Equal("Bot1", Assert.Single(Engine.Find(G + "Tactic/Team1").GetComponentsInChildren<UISprite>()).name);
+		Assert.Contains("Blue team bot number 1 joins the field", Play.Text(G + "Chat/TextList"));
 
 		// The red bot, at ground (0, -7.8): its menu, without TakeControl; then moved to ground (20, -15).
 		Tap(512, 284);
@@ -340,14 +341,21 @@ public class FieldTests
 
 		Play.DropBot(1, 0, 150);
 		Tap(512, 534);
+		// At eye height over the low cover ahead, to full range; looking at ground (30, 0), to the right cover.
+		GameObject sight = Engine.Find("PRB_BotsDropElement(Clone)/SightLine");
+		Assert.Contains("[LineRenderer (0,1.6,11.72)-(0,1.6,111.72)]", Host.Print(sight));
+		Click(Hud + "BotMenu(Clone)/LookAt");
+		Tap(896, 384);
+		Assert.Contains("[LineRenderer (0,1.6,11.72)-(14.5,1.6,", Host.Print(sight));
+		Tap(512, 534);
 		Click(Hud + "BotMenu(Clone)/Sight");
-		Assert.False(Play.Get<LineRenderer>("PRB_BotsDropElement(Clone)/SightLine").enabled);
+		Assert.EndsWith(") off] [SightLine]", Host.Print(sight).Trim());
 		Click(Hud + "BotMenu(Clone)/Sight");
 		Assert.True(Play.Get<LineRenderer>("PRB_BotsDropElement(Clone)/SightLine").enabled);
 
-		bool full = Screen.fullScreen;
+		Assert.StartsWith("screen fullscreen,", Host.Print(null));
 		string log = Play.Log("call " + M + "FullScreen\nwait 1.5");
-		Assert.NotEqual(full, Screen.fullScreen);
+		Assert.StartsWith("screen windowed,", Host.Print(null));
 		Assert.DoesNotContain("Error", log);
 	}
 

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>The main menu's jobs, each run as a user would: buttons pressed through the host's commands.</summary>
 public class MainMenuTests
 {
-	const string Popups = "NGUIPopupRoot/", Ok = Popups + "ValidationPopup(Clone)/BtnOk OnClick", Yes = Popups + "YesNoPopup(Clone)/BtnYes OnClick",
+	const string Popups = "NGUIPopupRoot/", Ok = Popups + "ValidationPopup(Clone)/BtnOk OnClick", Yes = Popups + "YesNoPopup(Clone)/BtnYes OnClick", No = Popups + "YesNoPopup(Clone)/BtnNo OnClick",
 		Maps = Popups + "MapSelectionPopup(Clone)/", Main = "MenuManager/0_MenuPrincipal/", Join = "MenuManager/2_MenuMultiJoin/",
 		Create = "MenuManager/2_1_MenuMultiCreate/", Options = "MenuManager/3_MenuOptions/";
 
@@ -188,6 +188,39 @@ public class MainMenuTests
 		Play.Run("wait 5\ncall MarchageManager/GUI Quit\ncall MarchageManager/GUI/Popups/YesNoPopup(Clone)/BtnYes OnClick\nwait 5");
 		Assert.Equal("0_MenuPrincipal", ActualMenu());
 		Assert.Null(Popup("ValidationPopup"));
+		// Back on the menu twice, one Photon listener still loads it once on a drop.
+		Solo(1);
+		string log = Play.Log("wait 5\nserver drop\nwait 3");
+		Assert.Equal("Disconnected : \n\nDisconnectByServer", Popup("ValidationPopup"));
+		Assert.DoesNotContain("Exception", log);
+	}
+
+	[Fact]
+	public void AMapOpensOnlyFromItsDownloadedBundle()
+	{
+		Assert.Contains("not a free map", Play.Start("Map_Priced"));
+		Assert.Contains("not a free map", Play.Start("Map_Coming"));
+		Assert.Null(Engine.Find("MarchageInit"));
+		Play.MainMenu();
+		Assert.Contains("couldn't be loaded", Play.Log("load Map_Priced\nframes 2"));
+		Assert.Equal("_MainMenu", Application.loadedLevelName);
+		Assert.NotNull(Engine.Find("MainManager"));
+	}
+
+	[Fact]
+	public void NoToTheBuyQuestionGoesBackWhereItWasAskedAndALaterNoJustCloses()
+	{
+		Play.MainMenu();
+		Play.Run("call " + Main + "BtnSolo OnClick\nwait 2\ncall " + Maps + "Scroll/Grid/Map(Clone)#2 OnClick\ncall " + No);
+		Assert.Equal("SELECT A MAP", Popup("MapSelectionPopup"));
+		Play.Run("call " + Maps + "BtnNo OnClick\nwait 1\nkey Escape\nframes 1\ncall " + No + "\nwait 1");
+		Assert.Null(Popup("MapSelectionPopup"));
+		Assert.Equal("0_MenuPrincipal", ActualMenu());
+
+		Play.Run("server room Beta Map_Priced 1 4\ncall " + Main + "BtnMulti OnClick\nwait 2\ncall " + Join + "RoomBrowser/Grid/Room(Clone)/Selection OnClick\ncall "
+			+ Join + "BtnPlay OnClick\ncall " + No + "\nwait 1");
+		Assert.Null(Popup("MapSelectionPopup"));
+		Assert.Equal("2_MenuMultiJoin", ActualMenu());
 	}
 
 	[Fact]

@@ -71,7 +71,9 @@ public class OtherScreensTests
 		Play.Start("StartMenu");
 		Play.Run("frames 2\ncall MarchageManager SwitchMode\nframes 1");
 		Assert.True(MarchageManager.Instance.GetTacticPlayer().IsActivated());
+		Assert.StartsWith("screen fullscreen, cursor CursorNormal", Host.Print(null));
 		Assert.Contains("OpenURL http", Play.Log("mouse 778 384\nbutton Fire1\nframes 1"));
+		Assert.StartsWith("screen fullscreen, cursor CursorOver", Host.Print(null));
 		Assert.True(Engine.Find("StartMenu").activeSelf);
 
 		Assert.DoesNotContain("OpenURL", Play.Log("frames 1\nmouse 512 384\nbutton Fire1\nframes 1"));

@@ -8,13 +8,14 @@ using UnityEngine;
 /// <summary>Runs the host in the test's process: a scene started afresh, with its own data folder.</summary>
 public static class Play
 {
-	public static void Start(string scene)
+	// Why the host can't start on the scene, or null.
+	public static string Start(string scene)
 	{
 		PhotonServer.Reset();
 		Store.Reset();
 		GameData.mapListURL = "file://" + Path.Combine(System.AppContext.BaseDirectory, "MapServer", "maps.xml");
 		string data = Path.Combine(Path.GetTempPath(), "planner-tests", System.Guid.NewGuid().ToString("N"));
-		Host.Start(scene, data);
+		return Host.Start(scene, data);
 	}
 
 	/// <summary>Runs host commands, one a line.</summary>

@@ -141,7 +141,7 @@ public class RulesTests
 		foreach (int x in new[] { -200, -100, 0, 100, 200 }) Play.DropBot(1, x, 150);
 		Play.Run("touch 0 412 534 Began\nframes 1\ntouch 0 412 534 Ended\nframes 2\ncall MarchageManager/HUD/BotMenu(Clone)/Delete OnClick\nframes 1");
 		Play.Run("call " + G + "Popups/YesNoPopup(Clone)/BtnYes OnClick\nframes 2");
-		Assert.Equal(1, Slots(1).Count(c => c == '-'));
+		Assert.Equal("1-345", Slots(1));
 		Play.DropBot(1, 0, -150); // takes the freed number
 		Play.DropBot(1, 100, -150); // refused: the team is full again
 		Play.DropBot(2, 200, -150);
