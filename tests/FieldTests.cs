@@ -266,8 +266,15 @@ public class FieldTests
 		Walk(3);
 		Assert.True(At("PersoMarchage").position.z > -20);
 
+		// No to quitting goes back to the pause; a later question's No is its own.
 		Play.Run("key Escape\nframes 1");
 		Assert.Equal("Do you want to quit?", Play.Text(Popups + "YesNoPopup(Clone)/Message"));
+		Click(Popups + "YesNoPopup(Clone)/BtnNo");
+		Assert.True(MarchageManager.Instance.IsInPause());
+		Play.Run("call " + M + "Resume\ncall " + M + "ClearTeamRed\nframes 1");
+		Click(Popups + "YesNoPopup(Clone)/BtnNo");
+		Assert.False(MarchageManager.Instance.IsInPause());
+		Play.Run("key Escape\nframes 1");
 		Click(Popups + "YesNoPopup(Clone)/BtnYes");
 		Play.Run("wait 3");
 		Assert.NotNull(Engine.Find("MenuManager/0_MenuPrincipal"));
