@@ -47,8 +47,7 @@ public static class Host
 		Engine.SceneBuilder = BuildScene;
 		startScene = scene;
 		// The Photon listener keeps itself across loads: made once a run, as a scene loaded once would hold it.
-		ObjectScript.Run("new PhotonEventListener", null);
-		ObjectScript.Run("add PhotonEventListener PhotonEventListener", null);
+		new GameObject("PhotonEventListener").AddComponent<PhotonEventListener>();
 		if (!File.Exists(Path.Combine(ScenesPath, scene + ".scene")))
 		{
 			string refused = DownloadMap(scene);
