@@ -14,7 +14,8 @@ public class GestureManager : MonoBehaviour {
 
 	/// <summary>
 	/// When true, VerifyFingerPosition must be assigned, or invoking the null delegate throws.
-	/// Rejected touches are left out of every list for that frame.
+	/// Rejected touches are left out of every list for that frame; a finger that lifts is never
+	/// rejected, so an action that began in a valid place still ends.
 	/// </summary>
 	public bool verifyIfFingerPositionIsValid;
 	public ValidPositionDelegate VerifyFingerPosition;
@@ -208,7 +209,7 @@ public class GestureManager : MonoBehaviour {
 			var touch = Input.touches[i];
 
 			//verify if the touch is in validPosition
-			if( (!verifyIfFingerPositionIsValid) || (verifyIfFingerPositionIsValid && VerifyFingerPosition(touch.position) ) ){
+			if( (!verifyIfFingerPositionIsValid) || touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled || (verifyIfFingerPositionIsValid && VerifyFingerPosition(touch.position) ) ){
 				//classify touchs
 				if(touch.phase == TouchPhase.Began){
 					touchingFingers.Add(touch);

@@ -58,6 +58,8 @@ public class Joystick : MonoBehaviour
 		zoneActivation = new Rect(Screen.width * 0.073f,Screen.height * 0.11f, Screen.width * 0.42f, Screen.height * 0.25f);
 
 		gui = GetComponent<GUITexture>();
+		// A new joystick (as in a reloaded scene) makes the list be gathered again.
+		enumeratedJoysticks = false;
 	}
 	
 	
@@ -107,7 +109,7 @@ public class Joystick : MonoBehaviour
 	public void Enable()
 	{
 		gameObject.SetActive(true);
-		enumeratedJoysticks = true;
+		enumeratedJoysticks = false;
 	}
 
 
@@ -315,5 +317,6 @@ public class Joystick : MonoBehaviour
 		// The background object is not a child, so it is destroyed separately.
 		Destroy(fondJoystick);
 		Destroy(this.gameObject);
+		enumeratedJoysticks = false;
 	}
 }

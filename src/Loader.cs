@@ -54,6 +54,7 @@ public class Loader : MonoBehaviour
 	{
 		//set name of the map
 		sceneToLoad = _mapName;
+		loadingDone = false;
 		//start temp scene
 		StartCoroutine(LoadTempScene());
 	}
@@ -177,7 +178,7 @@ public class Loader : MonoBehaviour
 		// The label belonged to the temp scene, which has now been unloaded.
 		lblAvancement = null;
 
-		// Never reset to false, so after the first finished load this stays true.
+		// Cleared again when the next load starts.
 		loadingDone = true;
 
 		if( WhenSceneLoadedCallback != null )

@@ -108,9 +108,10 @@ public class MapSelectionPopup : PopupBase
 	{
 		GameData instance = GameData.GetInstance();
 		int firstIndex = instance.GetFirstMapToShowIndex();
-    	// Scroll ratio of the first map, plus 0.07; map 5 of 20 gives 0.32. No maps means a divide
-    	// by zero.
-    	uiDraggable.horizontalScrollBar.scrollValue = (float)firstIndex / (float)instance.onlineMaps.Count + 0.07f;
+    	// Scroll ratio of the first map, plus 0.07; map 5 of 20 gives 0.32. With no maps the bar
+    	// stays where it is.
+    	if (instance.onlineMaps.Count > 0)
+    		uiDraggable.horizontalScrollBar.scrollValue = (float)firstIndex / (float)instance.onlineMaps.Count + 0.07f;
 	}
 	
 	

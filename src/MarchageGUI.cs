@@ -419,8 +419,7 @@ public class MarchageGUI : MonoBehaviour {
         countdown = 4;
         CountdownLabel.text = "3";
         // countdown starts at 4 so the first tick, 0.1 s later, shows 3; ticks then show 2, 1,
-        // "GO!" (unlocking movement at 0) and at -1 hide the label and cancel every pending Invoke
-        // on this component.
+        // "GO!" (unlocking movement at 0) and at -1 hide the label and stop the countdown.
         // A linked master starts it twice (as master and as linked player): one countdown runs.
         CancelInvoke("UpdateCountdown");
         InvokeRepeating("UpdateCountdown", 0.1f, 1f);
@@ -429,14 +428,12 @@ public class MarchageGUI : MonoBehaviour {
     private void UpdateCountdown()
     {
         countdown--;
-        // This check and the next are not exclusive: at -1 the label is hidden, UnlockMove runs a
-        // second time and the text is set to "GO!" again.
         if (countdown < 0)
         {
             CountdownLabel.gameObject.SetActive(false);
-            CancelInvoke();
+            CancelInvoke("UpdateCountdown");
         }
-        if (countdown < 1)
+        else if (countdown < 1)
         {
             MarchageManager.Instance.GetFPSPlayer().UnlockMove();
             CountdownLabel.text = "GO!";

@@ -26,7 +26,8 @@ public class Menu : MonoBehaviour
 		iTweenEvent[] MyAnimations = GetComponents<iTweenEvent>();
 
 		Animations.AddRange( Childs );
-		Animations.AddRange( MyAnimations );
+		// GetComponentsInChildren already holds the object's own tweens: each is listed once.
+		Animations.AddRange( MyAnimations.Except( Childs ) );
 
 		// Only when some child carries an iTweenEvent are the Show and Hide lists filled;
 		// otherwise both stay empty and showing or hiding finishes at once.
@@ -101,8 +102,8 @@ public class Menu : MonoBehaviour
 	{
 		gameObject.SetActive(true);
 
-		// The ended counter is reset per transition; animationsStarted is never reset, so its
-		// threshold fires on every start after the first transition.
+		// Both counters are reset per transition, so each callback fires once per transition.
+		animationsStarted = 0;
 		animationsEnded = 0;
 
 		for ( int i = 0; i < animationsShow.Length; i++ )
@@ -123,6 +124,7 @@ public class Menu : MonoBehaviour
 
 	public void HideMenu()
 	{
+		animationsStarted = 0;
 		animationsEnded = 0;
 
 		for ( int i = 0; i < animationsHide.Length; i++ )
@@ -137,6 +139,8 @@ public class Menu : MonoBehaviour
 
 			if ( OnHideAnimationEnded != null )
 				OnHideAnimationEnded();
+
+			gameObject.SetActive( false );
 		}
 	}
 	

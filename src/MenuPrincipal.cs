@@ -157,9 +157,9 @@ public class MenuPrincipal : MonoBehaviour
     {
         SimplePopup.GetInstance().HidePopup();
 		connecting = false;
-        // Only this handler is removed; the failure handler stays subscribed until a failure or
-        // OnDisable.
+        // Both handlers go: the attempt is over.
         _PhotonManager.OnConnectedCallback -= WhenConnectionEstablished;
+        _PhotonManager.OnFailedToConnectToPhotonCallback -= WhenConnectionFailed;
 		MenuManager.Instance.ShowMenuAction(launchingMenu);
     }
 
@@ -167,7 +167,8 @@ public class MenuPrincipal : MonoBehaviour
     {
         SimplePopup.GetInstance().HidePopup();
 		connecting = false;
-        // Only this handler is removed; the success handler stays subscribed.
+        // Both handlers go: the attempt is over.
+        _PhotonManager.OnConnectedCallback -= WhenConnectionEstablished;
         _PhotonManager.OnFailedToConnectToPhotonCallback -= WhenConnectionFailed;
         ValidationPopup.GetInstance().ShowPopup("Connection failed: \n" + cause);
     }

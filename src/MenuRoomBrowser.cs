@@ -118,6 +118,10 @@ public class MenuRoomBrowser : MonoBehaviour
 
     void WhenRoomListFiltered(RoomInfo[] rooms)
     {
+        // A list still being shown gives way to this newer one.
+        StopAllCoroutines();
+        DestroyRoomsObjects();
+
         if (rooms.Length > 0)
         {
             if (noRoomAvailable.gameObject.activeSelf)
@@ -215,7 +219,8 @@ public class MenuRoomBrowser : MonoBehaviour
     {
         if (ActiveRoom != null)
         {
-            roomSelected = PhotonNetwork.GetRoomList().Where(r => r.name == ActiveRoom.roomName.text).First();
+            // A room gone since the list was shown is asked for all the same: the server refuses it.
+            roomSelected = PhotonNetwork.GetRoomList().Where(r => r.name == ActiveRoom.roomName.text).FirstOrDefault();
 
             OnlineLevelData map = GameData.GetInstance().GetLevelDataBySceneName(ActiveRoom.mapName.text);
 
@@ -227,7 +232,7 @@ public class MenuRoomBrowser : MonoBehaviour
                 }
                 else
                 {
-                    if ((bool)roomSelected.customProperties["Passworded"])
+                    if (roomSelected != null && (bool)roomSelected.customProperties["Passworded"])
                     {
                         InputPopup.GetInstance().ShowPopup("This game requires a password:", WhenPasswordEntered);
                     }

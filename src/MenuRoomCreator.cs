@@ -42,7 +42,10 @@ public class MenuRoomCreator : MonoBehaviour
 
         string[] lobbyroomflags = new string[] { "Password", "Passworded", "Map" };
 
-        _PhotonManager.CreateRoom(roomName.text, true, true, int.Parse(maxPlayers.text), param, lobbyroomflags);
+        // An empty field reads as 0, which Photon takes as no player limit.
+        int players;
+        int.TryParse(maxPlayers.text, out players);
+        _PhotonManager.CreateRoom(roomName.text, true, true, players, param, lobbyroomflags);
     }
 
     void BtnBack()

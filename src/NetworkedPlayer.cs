@@ -113,6 +113,8 @@ public class NetworkedPlayer : MonoBehaviour
 			}
 			else if (playMode == false)
 			{
+				// A countdown still running must not announce play mode during the pause.
+				CancelInvoke("StartCountdown");
 				PhotonChat.Instance.SendChatMessage("Game switched to pause! Linked players won't move bots.", PhotonChat.TypeMessage.Message);
 			}
 		}

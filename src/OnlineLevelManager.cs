@@ -124,7 +124,7 @@ public class OnlineLevelManager : MonoBehaviour
 
     void XMLLoadFail(string _error)
     {
-        DB_Debug.AddLogError(_error);
+        LogLoadingError(_error);
     }
 
     void ShopConnectionSuccess()

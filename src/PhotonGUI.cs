@@ -13,6 +13,7 @@ public class PhotonGUI : MonoBehaviour
     private string mapFilter = string.Empty;
     private string nameFilter = string.Empty;
     private string password = string.Empty;
+    private string roomToJoin = string.Empty;
     private Vector2 screenSize;
     private Vector2 scrollPos = Vector2.zero;
 
@@ -205,11 +206,13 @@ public class PhotonGUI : MonoBehaviour
                 if (roomInfo.maxPlayers < 1) count = "" + roomInfo.playerCount;
                 GUILayout.BeginHorizontal();
                 GUILayout.Space(10);
-                if (joiningRoom)
+                // Only the room whose JOIN was pressed is joined, and only once.
+                if (joiningRoom && roomInfo.name == roomToJoin)
                 {
                     if (roomInfo.customProperties[PhotonManager.Filters.Password.ToString()].ToString() == string.Empty)
                     {
                         photonManager.JoinRoomByName(roomInfo.name);
+                        joiningRoom = false;
                     }
                     else
                     {
@@ -217,14 +220,16 @@ public class PhotonGUI : MonoBehaviour
                         if (secret == roomInfo.customProperties[PhotonManager.Filters.Password.ToString()].ToString())
                         {
                             photonManager.JoinRoomByName(roomInfo.name);
+                            joiningRoom = false;
                         }
                     }
                 }
                 else
                 {
-                    if (GUILayout.Button("JOIN", GUILayout.Width(100)) || joiningRoom)
+                    if (GUILayout.Button("JOIN", GUILayout.Width(100)))
                     {
                         joiningRoom = true;
+                        roomToJoin = roomInfo.name;
                     }
                 }
                 GUILayout.Label("    " + count, GUILayout.Width(110));
@@ -272,7 +277,10 @@ public class PhotonGUI : MonoBehaviour
 
         if (GUI.Button(new Rect(screenSize.x / 2 - 100, screenSize.y*0.75f - 50, 100, 50), "GO"))
         {
-            photonManager.CreateRoom(roomName, !hiddenRoom, !privateRoom, int.Parse(maxPlayers), filters, customFiltersAvailableInLobby);
+            // An empty field reads as 0, which Photon takes as no player limit.
+            int players;
+            int.TryParse(maxPlayers, out players);
+            photonManager.CreateRoom(roomName, !hiddenRoom, !privateRoom, players, filters, customFiltersAvailableInLobby);
         }
     }
 

@@ -40,10 +40,27 @@ public class OtherScreensTests
 	}
 
 	[Fact]
-	public void OnlineLevelScreenListsRefusesPurchaseRestoresAndStartsFreeMap()
+	public void DebugLobbyJoinsTheRoomWhoseJoinWasPressed()
+	{
+		Play.Start("_MultiplayerMenu");
+		Play.Run("server room Locked Map_Free 1 10 pw\nserver room Open Map_Free 1 10\nguiclick CONNECTION\nwait 1\nguiclick JOIN\nframes 2");
+		Assert.Null(PhotonNetwork.room); // the open room below is not joined instead
+		Assert.Equal(new[] { "[]", "    1/10", "Locked", "Map_Free", "JOIN", "    1/10", "Open" }, Engine.GuiDrawn.SkipWhile(t => t != "Map").Skip(1).Take(7));
+		Play.Run("guitype 2 pw\nframes 2");
+		Assert.Equal("Locked", PhotonNetwork.room.name);
+	}
+
+	[Fact]
+	public void OnlineLevelScreenRetriesListsRefusesPurchaseRestoresAndStartsFreeMap()
 	{
 		Play.Start("OnlineLevelManager");
+		// An unreachable list leaves only the Refresh button, which loads it again.
+		string url = GameData.mapListURL;
+		GameData.mapListURL = url.Replace("maps.xml", "missing.xml");
 		Play.Run("wait 5");
+		Assert.Equal("Refresh", Gui);
+		GameData.mapListURL = url;
+		Play.Run("guiclick Refresh\nwait 5");
 		Assert.Equal("Free Field | Priced Field | Buy for 0.99 $ | Coming Field | Coming soon | No Bundle Field", Gui);
 		Play.Run("guiclick Priced Field\nframes 1\ncall NGUIPopupRoot/YesNoPopup(Clone)/BtnYes OnClick\nwait 1");
 		Assert.StartsWith("Can't buy the map.", Play.Text("NGUIPopupRoot/ValidationPopup(Clone)/Message"));

@@ -96,6 +96,20 @@ public class RulesTests
 			+ "|1 400 300 moved, 2 664 300 moved|1 400 300 ended, 2 664 300 stationary"));
 	}
 
+	[Fact]
+	public void FingerThatLiftsOverTheGuiStillEndsItsTouch()
+	{
+		Play.Tactic();
+		// With positions checked, the tactic view rejects touches on its GUI (the blue bot button is at 40, 464).
+		Play.Run("set GestureManager GestureManager.verifyIfFingerPositionIsValid true");
+		int ends = 0;
+		DB_InputManager.Instance.onClickUp += p => ends++;
+		Play.Run("touch 0 768 576 Began\nframes 1\ntouch 0 40 464 Moved\nframes 1\ntouch 0 40 464 Ended\nframes 1\nwait 1");
+		Assert.Equal(1, ends);
+		Play.Run("touch 0 768 576 Began\nframes 1\ntouch 0 768 576 Ended\nframes 1");
+		Assert.Equal(2, ends); // the same finger's next tap ends once
+	}
+
 	static string MapMessages()
 	{
 		return string.Join(" | ", Engine.Find(Maps.TrimEnd('/')).GetComponentsInChildren<MapSelectionDetails>().Select(m => m.message.text.Replace("\n", "")));
