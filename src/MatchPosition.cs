@@ -25,7 +25,7 @@ public class MatchPosition : MonoBehaviour
 		if(destinationElement != null)
 		{
 			// Copies only the world position. Rotation and scale are left unchanged.
-			transform.transform.position = destinationElement.transform.position;
+			transform.position = destinationElement.position;
 		}
 	}
 }

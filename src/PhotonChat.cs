@@ -27,7 +27,7 @@ public class PhotonChat : MonoBehaviour
 
     [RPC]
     void AddChatEntry(string message, int _typeId, PhotonMessageInfo info) {
-        TypeMessage type = (TypeMessage)System.Enum.Parse(typeof(TypeMessage), _typeId + "");
+        TypeMessage type = (TypeMessage)_typeId;
 
         string result = string.Empty;
         if (type == TypeMessage.Message) {

@@ -34,7 +34,7 @@ public class RPCManager : MonoBehaviour {
 		if(Instance == null){
 			// Created through PhotonNetwork.Instantiate so the object has a PhotonView that every
 			// client shares; the prefab must sit under a Resources folder at this path.
-			Instance = (RPCManager)PhotonNetwork.Instantiate("Prefabs/Sandbox/RPCs",Vector3.zero,Quaternion.identity, 0).GetComponent<RPCManager>();
+			Instance = PhotonNetwork.Instantiate("Prefabs/Sandbox/RPCs",Vector3.zero,Quaternion.identity, 0).GetComponent<RPCManager>();
 		}
 		return Instance;
 	}

@@ -439,7 +439,7 @@ public class Tactic_Player : MonoBehaviour
 		List<Bot> list = teams[_team] as List<Bot>;
 		for (int i = 0; i < list.Count; i++) 
 		{
-			Bot bot = list[i] as Bot;
+			Bot bot = list[i];
 			// A bot number above the cap adds a new key rather than marking an existing one.
 			nbs[bot.GetTeamNumber()] = true;
 		}

@@ -67,7 +67,7 @@ public class UserData
         for (int i = 0; i < _bots.Count; i++)
         {
             // Each Bot_Save is built from the bot's DropElement view.
-            bots_Save.Add(new Bot_Save((DropElement)_bots[i]));
+            bots_Save.Add(new Bot_Save(_bots[i]));
         }
 
         return bots_Save;

@@ -36,7 +36,7 @@ public class XMLObjectSerializer
     {
         string _xmlString = LoadXML(_fileName);
 
-        if (_xmlString.ToString() != string.Empty)
+        if (_xmlString != string.Empty)
         {
             DB_Debug.AddLog("Parsing");
 
