@@ -52,10 +52,8 @@ public class FacebookScreenshooter : MonoBehaviour
 
     private void ScrenshotTaken(byte[] texture)
     {
-        string messageError = null;
-
         // A null result means the file was saved; any other value is the error text to report.
-        messageError = ScreenShooter.SaveScreenshotOnDocumentsPath(texture, "Screenshots_XFPWalkIn", screenName);
+        string messageError = ScreenShooter.SaveScreenshotOnDocumentsPath(texture, "Screenshots_XFPWalkIn", screenName);
 
         if (messageError == null)
         {

@@ -51,8 +51,7 @@ public class NetworkedPlayer : MonoBehaviour
 		}
 		if (id == PhotonNetwork.player.ID)
 		{
-			Bot linkedBot = MarchageManager.Instance.GetTacticPlayer().GetBotWithTeamIDInTeam(Bot.Team.Blue, botID);
-			this.linkedBot = linkedBot;
+			linkedBot = MarchageManager.Instance.GetTacticPlayer().GetBotWithTeamIDInTeam(Bot.Team.Blue, botID);
 		}
 	}
 

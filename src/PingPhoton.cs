@@ -54,9 +54,7 @@ public class PingPhoton : MonoBehaviour  {
     public static string ResolveRegionToHost(Region region)
     {
 		// For example, Region.EU gives "app-eu.exitgamescloud.com".
-		string uri = "app-" + region.ToString().ToLower() + ".exitgamescloud.com";
-
-		return uri;
+		return "app-" + region.ToString().ToLower() + ".exitgamescloud.com";
     }
 
     public void PingAllRegions()
