@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class BoudinLabel : MonoBehaviour
 {
-    public delegate void PlaceHolderDelegate(BoudinLabel _bot);
+    public delegate void PlaceHolderDelegate(BoudinLabel _boudin);
 
     private string label;
 

@@ -338,18 +338,18 @@ public class GestureManager : MonoBehaviour {
 					if(!action.IsAlreadyDone()){
 						//call event
 						var numberOftouch = action.GetNumberOfTouch();
-						var finger = action.GetTouches();
+						var fingers = action.GetTouches();
 
 						if(numberOftouch==1){
 							if(OnSimpleTouchEnd!=null){
-								OnSimpleTouchEnd(finger[0]);
+								OnSimpleTouchEnd(fingers[0]);
 							}
 						}else if(numberOftouch==2){
 							//set me as done
 							action.Done();
 
 							if(OnDualTouchEnd!=null){
-								OnDualTouchEnd(finger.ToArray());
+								OnDualTouchEnd(fingers.ToArray());
 							}
 						}
 
@@ -488,12 +488,12 @@ public class GestureManager : MonoBehaviour {
 		var touches = _action.GetTouches();
 
 		//calculate delta2 finger
-		float deltaDist = Vector2.Distance(touches[0].position-touches[0].deltaPosition,touches[1].position-touches[1].deltaPosition);
-		// deltaDist is the finger spacing one frame earlier. Example: 100 px apart before, 110 now
-		// gives zoomDelta +10, sent as ZoomIn(10); 110 to 100 gives ZoomOut(-10).
+		float previousDist = Vector2.Distance(touches[0].position-touches[0].deltaPosition,touches[1].position-touches[1].deltaPosition);
+		// Example: 100 px apart before, 110 now gives zoomDelta +10, sent as ZoomIn(10); 110 to 100
+		// gives ZoomOut(-10).
 		float dist = Vector2.Distance(touches[0].position,touches[1].position);
 
-		float zoomDelta = dist - deltaDist;
+		float zoomDelta = dist - previousDist;
 
 		//manage zoomDelta
 		var lastAction = _action.GetLastAction();
@@ -501,7 +501,7 @@ public class GestureManager : MonoBehaviour {
 		//check last action
 		if( lastAction != Gesture.Move && (lastAction == Gesture.ZoomIn || lastAction == Gesture.ZoomOut || Mathf.Abs(zoomDelta) > deltaZoomDetection ) ){
 			//for zoom out
-			if(deltaDist>dist){
+			if(previousDist>dist){
 				//send event
 				if(OnDualTouchZoomOut!=null){
 					OnDualTouchZoomOut(zoomDelta);
@@ -511,7 +511,7 @@ public class GestureManager : MonoBehaviour {
 				_action.SetLastAction(GestureManager.Gesture.ZoomOut);
 
 			//for zoomin
-			}else if(deltaDist<dist){
+			}else if(previousDist<dist){
 				//send event
 				if(OnDualTouchZoomIn!=null){
 					OnDualTouchZoomIn(zoomDelta);

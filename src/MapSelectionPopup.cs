@@ -95,11 +95,11 @@ public class MapSelectionPopup : PopupBase
 	{
 		GameObject toCreate = (GameObject)Resources.Load ("Prefabs/NGUI/Map");
 		
-		foreach(OnlineLevelData ls in GameData.GetInstance().onlineMaps)
+		foreach(OnlineLevelData map in GameData.GetInstance().onlineMaps)
 		{	
 			GameObject go = AddElementToGrid(toCreate);
 
-			go.GetComponent<MapSelectionDetails>().SetParameters(ls);
+			go.GetComponent<MapSelectionDetails>().SetParameters(map);
 			
 		}
 	}

@@ -825,7 +825,7 @@ public class MarchageGUI : MonoBehaviour {
                 draggableItem.color = Color.red;
             }
             else
-                if (Manager.IsOverSafeGroung(draggableItemPos))
+                if (Manager.IsOverSafeGround(draggableItemPos))
                 {
                     draggableItem.color = Color.white;
                 }

@@ -207,7 +207,7 @@ public class MarchageManager : MonoBehaviour
         return TacticPlayer.IsOverBot(_screenPosition);
     }
 
-    public bool IsOverSafeGroung(Vector3 _screenPosition)
+    public bool IsOverSafeGround(Vector3 _screenPosition)
     {
         return TacticPlayer.IsOverSafeGround(_screenPosition);
     }

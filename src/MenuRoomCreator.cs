@@ -57,11 +57,11 @@ public class MenuRoomCreator : MonoBehaviour
     void WhenMapSelected(object mapDetails)
     {
         buttonPlay.isEnabled = true;
-        MapSelectionDetails map = (MapSelectionDetails)mapDetails;
+        MapSelectionDetails details = (MapSelectionDetails)mapDetails;
 
-        this.map.text = map.map.Name;
+        map.text = details.map.Name;
 
-        mapToLoad = map.map;
+        mapToLoad = details.map;
 
         mapTexture.mainTexture = OnlineTextureManager.GetInstance().GetTexture(mapToLoad.Name);
         mapName.text = mapToLoad.Name;

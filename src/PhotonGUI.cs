@@ -243,9 +243,9 @@ public class PhotonGUI : MonoBehaviour
 
     void RoomCreationGUI()
     {
-        Vector2 TooltipSize = new Vector2(screenSize.x * 0.9f, screenSize.y * 0.9f);
-        Rect TooltipPos = new Rect(screenSize.x / 2 - TooltipSize.x / 2, screenSize.y * 0.5f - TooltipSize.y / 2, TooltipSize.x, TooltipSize.y);
-        GUI.Window(0, TooltipPos, RoomCreator, "Create Room");
+        Vector2 windowSize = new Vector2(screenSize.x * 0.9f, screenSize.y * 0.9f);
+        Rect windowPos = new Rect(screenSize.x / 2 - windowSize.x / 2, screenSize.y * 0.5f - windowSize.y / 2, windowSize.x, windowSize.y);
+        GUI.Window(0, windowPos, RoomCreator, "Create Room");
     }
 
     void RoomCreator(int id)

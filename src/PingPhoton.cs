@@ -11,7 +11,7 @@ public class PingPhoton : MonoBehaviour  {
     public enum Region { EU, US, JP, ASIA };
 
     public delegate void PingDelegate(PingPhoton.Region region, int ping);
-    private float timeToProcess = 0;
+    private float runStartTime = 0;
 
     /// <summary>
     /// Host name to resolved IP, kept for the whole session so each region is resolved once.
@@ -72,7 +72,7 @@ public class PingPhoton : MonoBehaviour  {
             Debug.Log("Pinging..");
             ServersPing.Clear();
             // Start time of the run, used to log how long the whole run took.
-            timeToProcess = Time.realtimeSinceStartup;
+            runStartTime = Time.realtimeSinceStartup;
             PingAllRegions();
         }
     }
@@ -96,7 +96,7 @@ public class PingPhoton : MonoBehaviour  {
                 }
             }
 
-            Debug.Log("Time to process: " + (Time.realtimeSinceStartup - timeToProcess));
+            Debug.Log("Time to process: " + (Time.realtimeSinceStartup - runStartTime));
         }
     }
 

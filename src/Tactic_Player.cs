@@ -256,8 +256,8 @@ public class Tactic_Player : MonoBehaviour
 			
 			if (Physics.Raycast(ray, out hit, 1000, layerMask)) 
 			{
-				DropElement bot = hit.transform.root.GetComponent<DropElement>();
-				bot.ActivePositionMode();
+				DropElement element = hit.transform.root.GetComponent<DropElement>();
+				element.ActivePositionMode();
 				// Marks the press as handled so releasing the finger does not also open the
 				// element menu.
 				actionAlreadyDone = true;

@@ -104,17 +104,17 @@ public class XMLObjectSerializer
 
             // The folder in _fileName must already exist, otherwise CreateText throws and the
             // error is only logged.
-            FileInfo _t = new FileInfo(_ParentFolder + "/" + _fileName);
+            FileInfo file = new FileInfo(_ParentFolder + "/" + _fileName);
 
             // An existing file is always replaced, never appended to.
-            if (!_t.Exists)
+            if (!file.Exists)
             {
-                writer = _t.CreateText();
+                writer = file.CreateText();
             }
             else
             {
-                _t.Delete();
-                writer = _t.CreateText();
+                file.Delete();
+                writer = file.CreateText();
             }
 
             writer.Write(_data);
