@@ -21,7 +21,6 @@ public class StartMenu : MonoBehaviour {
         this.activated = true;
 
         this.CameraStartMenu.enabled = true;
-        this.CameraStartMenu.enabled = true;
 
         // Deactivating the GameObject also stops Update, so no click is handled while the menu is
         // hidden.
@@ -32,7 +31,6 @@ public class StartMenu : MonoBehaviour {
     {
         this.activated = false;
 
-        this.CameraStartMenu.enabled = false;
         this.CameraStartMenu.enabled = false;
         
         gameObject.SetActive(false);
